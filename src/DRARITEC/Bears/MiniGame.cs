@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using DRARITEC.Bears.Config;
-using DRARITEC.Utils;
 using UnityEngine;
 
 namespace DRARITEC.Bears

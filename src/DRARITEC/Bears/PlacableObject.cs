@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using DRARITEC.Audio;
 using DRARITEC.UserInput;
-using DRARITEC.Utilities;
 using UnityEngine;
 
 namespace DRARITEC.Bears

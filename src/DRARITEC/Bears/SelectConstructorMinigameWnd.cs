@@ -1,6 +1,5 @@
 using DRARITEC.Bears.Config;
 using DRARITEC.UserInput;
-using DRARITEC.UserInput.Switchable;
 using UnityDI;
 using UnityEngine;
 

@@ -1,5 +1,4 @@
 using UnityEngine;
-using DRARITEC.Crafties.Utils;
 
 namespace DRARITEC.Crafties
 {

@@ -36,6 +36,7 @@ namespace DRARITEC.Bears.Banner
             QuaroLorMain.Instance.InternetNotReachable += OnInternetNotReachable;
             QuaroLorMain.Instance.PageOpened += OnPageOpened;
             QuaroLorMain.Instance.BannerClosed += OnBannerClosed;
+            QuaroLorMain.Instance.ParentalControl = this;
 
             Inited = true;
         }

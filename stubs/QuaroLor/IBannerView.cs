@@ -1,3 +1,4 @@
+// The QuaroLor ad package's IBannerView and IParentalControl, as the first commit had them (moved beside QuaroLorMain's stand-in).
 using System;
 using UnityEngine;
 

@@ -1,0 +1,12 @@
+namespace DRARITEC.IAP
+{
+    /// <summary>
+    /// A store product as IAPManager knows it; ToString is meant for logs.
+    /// </summary>
+    public interface IProduct
+    {
+        string Id { get; }
+
+        bool IsPurchased { get; }
+    }
+}

@@ -1,0 +1,9 @@
+namespace DRARITEC.IAP
+{
+    public enum ProductType
+    {
+        Consumable,
+        NonConsumable,
+        Subscription
+    }
+}

@@ -1,0 +1,10 @@
+namespace DRARITEC.Market
+{
+    public enum UpdateStatus
+    {
+        None,
+        Success,
+        DownloadManifestFailed,
+        DownloadResourcesFailed
+    }
+}
