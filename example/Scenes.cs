@@ -173,6 +173,9 @@ public static partial class Scenes
             EnterPoint(entry, new Vector3(x, 0, 0));
             x += 10;
         }
+
+        BuildMapGags(landscape);
+        BuildMapScenery(follow);
     }
 
     public static PlayerControl Hero(GameObject landscape, HeroTypes type)

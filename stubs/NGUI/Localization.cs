@@ -10,6 +10,14 @@ public static class Localization
     private static Dictionary<string, string[]> _values;
     private static int _index;
 
+    // The host's Reset forgets what was loaded, as a new run of the player would.
+    internal static void Reset()
+    {
+        _languages = null;
+        _values = null;
+        _index = 0;
+    }
+
     public static string[] knownLanguages
     {
         get

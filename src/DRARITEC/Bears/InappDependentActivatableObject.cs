@@ -26,6 +26,7 @@ namespace DRARITEC.Bears
         public override void Awake()
         {
             base.Awake();
+            _gotoScene = GetComponentInParent<GoToScene>();
 
             // InAppManager is used in Awake, so the injected dependency must already be set by
             // then.
