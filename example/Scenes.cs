@@ -49,7 +49,8 @@ public static partial class Scenes
 
         new GameObject("SceneController").AddComponent<SceneController>();
         new GameObject("GAv3_Bears").AddComponent<GoogleAnalyticsV3>();
-        new GameObject("MarketController").AddComponent<MarketController>();
+        var market = new GameObject("MarketController").AddComponent<MarketController>();
+        Button(ui.gameObject, "MarketButton", new Vector3(450, 320, 0), market, "ShowMarket");
 
         // The remote log points at this machine, never at the address the code names.
         var log = new GameObject("NetLogger").AddComponent<NetLogger>();
@@ -60,6 +61,7 @@ public static partial class Scenes
     {
         var root = new GameObject("UIController");
         root.transform.position = UiOrigin;
+        root.AddComponent<UIRoot>();
         var camera = Child(root, "UICamera", new Vector3(0, 0, -10)).AddComponent<Camera>();
         camera.orthographicSize = EngineHost.ScreenHeight / 2f;
 
@@ -140,9 +142,13 @@ public static partial class Scenes
         var view = prefab.AddComponent<NGUIBannerView>();
         var back = Child(prefab, "Center");
         back.AddComponent<TweenScale>();
+        var backTexture = back.AddComponent<UITexture>();
+        backTexture.width = 256;
+        backTexture.height = 128;
         var texture = Child(back, "Texture");
         texture.AddComponent<BoxCollider>().size = new Vector3(512, 256, 1);
         EngineHost.SetField(view, "_texture", texture.AddComponent<UITexture>());
+        EngineHost.SetField(texture.AddComponent<DRARITEC.Bears.Banner.FitTexture>(), "_back", backTexture);
         texture.AddComponent<UIButton>();
         EngineHost.SetField(view, "_closeButton", Button(back, "CloseButton", new Vector3(240, 110, 0), null, null).GetComponent<UIButton>());
         Child(prefab, "Fade").AddComponent<TweenAlpha>();
@@ -190,7 +196,7 @@ public static partial class Scenes
     }
 
     /// <summary>A minigame's entry on the map: the slot's prefab holds the GoToScene behind its button,
-    /// the enter check, the lock marker and the attraction.</summary>
+    /// the enter check, the lock marker with the zone that shows it, and the attraction.</summary>
     public static MinigameEnterPoint EnterPoint(string minigame, Vector3 position)
     {
         var prefab = EngineHost.CreatePrefab(minigame + "Entry");
@@ -202,6 +208,14 @@ public static partial class Scenes
         var marker = Child(prefab, "Marker").AddComponent<InappDependentActivatableObject>();
         EngineHost.SetField(marker, "_unlockedMarkerPrefab", EngineHost.CreatePrefab("Unlocked"));
         EngineHost.SetField(marker, "_lockedMarkerPrefab", EngineHost.CreatePrefab("Locked"));
+        // The marker shows while a hero stands by the entry.
+        var zoneObject = Child(prefab, "Zone");
+        var sphere = zoneObject.AddComponent<SphereCollider>();
+        sphere.isTrigger = true;
+        sphere.radius = 2;
+        var zone = zoneObject.AddComponent<InteractiveZone>();
+        zone.OnEnter.Add(new EventDelegate(marker, "Activate"));
+        zone.OnExit.Add(new EventDelegate(marker, "Deactivate"));
         Child(prefab, "Attraction").AddComponent<AttractiveObject>();
 
         var slot = new GameObject(minigame);

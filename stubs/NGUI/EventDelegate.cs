@@ -11,11 +11,17 @@ public class EventDelegate
 {
     public delegate void Callback();
 
-    /// <summary>An argument of the named method: the object passed in its place.</summary>
+    /// <summary>An argument of the named method: the object passed in its place, or its property named by field.</summary>
     [Serializable]
     public class Parameter
     {
         public UnityEngine.Object obj;
+        public string field;
+
+        internal object value
+        {
+            get { return string.IsNullOrEmpty(this.field) ? obj : obj.GetType().GetProperty(this.field).GetValue(obj); }
+        }
     }
 
     [SerializeField] private MonoBehaviour mTarget;
@@ -100,7 +106,7 @@ public class EventDelegate
         var args = new object[method.GetParameters().Length];
         for (int i = 0; i < args.Length; i++)
         {
-            args[i] = mParameters != null && i < mParameters.Length && mParameters[i] != null ? mParameters[i].obj : null;
+            args[i] = mParameters != null && i < mParameters.Length && mParameters[i] != null ? mParameters[i].value : null;
         }
         method.Invoke(mTarget, BindingFlags.DoNotWrapExceptions, null, args, null);
         return true;

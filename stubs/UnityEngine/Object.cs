@@ -109,10 +109,12 @@ namespace UnityEngine
             return (T)FindObjectOfType(typeof(T));
         }
 
+        // The most recently created, as the player answers: a prefab instantiated in the frame its
+        // predecessor is destroyed (a level loader's next minigame) finds its own objects.
         public static Object FindObjectOfType(Type type)
         {
             var all = FindObjectsOfType(type);
-            return all.Length > 0 ? all[0] : null;
+            return all.Length > 0 ? all[all.Length - 1] : null;
         }
 
         public static T[] FindObjectsOfType<T>() where T : Object

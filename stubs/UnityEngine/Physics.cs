@@ -32,12 +32,13 @@ namespace UnityEngine
             rotation = Quaternion.identity;
         }
 
-        // Signed distance from a world point to the collider's surface (negative inside).
-        internal float Distance(Vector3 p)
+        // Signed distance from a world point to the collider's surface (negative inside); the shape is taken once.
+        internal Func<Vector3, float> Distance()
         {
-            if (Segment(out var a, out var b, out var r)) return Geometry.PointSegment(p, a, b) - r;
+            if (Segment(out var a, out var b, out var r)) return p => Geometry.PointSegment(p, a, b) - r;
             Box(out var c, out var half, out var rot);
-            return Geometry.BoxDistance(Quaternion.Inverse(rot) * (p - c), half);
+            var inverse = Quaternion.Inverse(rot);
+            return p => Geometry.BoxDistance(inverse * (p - c), half);
         }
 
         public Bounds bounds
@@ -153,7 +154,7 @@ namespace UnityEngine
                 if (!c.Live || (layerMask & (1 << c.gameObject.layer)) == 0) continue;
                 var b = c.bounds;
                 float reach = Math.Min(maxDistance, (ray.origin - b.center).magnitude + b.extents.magnitude);
-                if (Geometry.RayHit(p => c.Distance(p), ray.origin, ray.direction, reach, out float t))
+                if (Geometry.RayHit(c.Distance(), ray.origin, ray.direction, reach, out float t))
                 {
                     hits.Add(new RaycastHit { point = ray.GetPoint(t), distance = t, collider = c, transform = c.transform });
                 }
@@ -164,8 +165,8 @@ namespace UnityEngine
 
         internal static bool Overlap(Collider x, Collider y)
         {
-            if (x.Segment(out var a, out var b, out var r)) return Geometry.SegmentMin(a, b, p => y.Distance(p)) <= r;
-            if (y.Segment(out a, out b, out r)) return Geometry.SegmentMin(a, b, p => x.Distance(p)) <= r;
+            if (x.Segment(out var a, out var b, out var r)) return Geometry.SegmentMin(a, b, y.Distance()) <= r;
+            if (y.Segment(out a, out b, out r)) return Geometry.SegmentMin(a, b, x.Distance()) <= r;
             x.Box(out var c1, out var h1, out var q1);
             y.Box(out var c2, out var h2, out var q2);
             return Geometry.BoxesOverlap(c1, h1, q1, c2, h2, q2);
@@ -175,13 +176,14 @@ namespace UnityEngine
         internal static void UpdateTriggers()
         {
             var all = Runtime.SceneComponents<Collider>().FindAll(c => c.Live);
+            var bounds = all.ConvertAll(c => c.bounds);
             var now = new HashSet<(Collider, Collider)>();
             for (int i = 0; i < all.Count; i++)
             {
                 for (int j = i + 1; j < all.Count; j++)
                 {
                     Collider x = all[i], y = all[j];
-                    if (!(x.isTrigger || y.isTrigger) || x.gameObject == y.gameObject || !x.bounds.Intersects(y.bounds)) continue;
+                    if (!(x.isTrigger || y.isTrigger) || x.gameObject == y.gameObject || !bounds[i].Intersects(bounds[j])) continue;
                     if (x.GetInstanceID() > y.GetInstanceID()) (x, y) = (y, x);
                     if (Overlap(x, y)) now.Add((x, y));
                 }
@@ -254,6 +256,7 @@ namespace UnityEngine
         // Minimum of a convex distance function along a segment (ternary search).
         internal static float SegmentMin(Vector3 a, Vector3 b, Func<Vector3, float> f)
         {
+            if (a == b) return f(a);
             float lo = 0f, hi = 1f;
             for (int i = 0; i < 60; i++)
             {

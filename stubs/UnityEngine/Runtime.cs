@@ -379,8 +379,11 @@ namespace UnityEngine
             {
                 if (!go._destroyed && go.transform.parent == null && !go._dontDestroyOnLoad) DestroyGameObject(go);
             }
+            // As in Unity, the first scene of a launch gets no OnLevelWasLoaded.
+            bool first = ActiveScene == "";
             ActiveScene = name;
             Build(Scenes[index].Value);
+            if (first) return;
             foreach (var b in SceneComponents<MonoBehaviour>())
             {
                 if (!b._destroyed && b.gameObject.activeInHierarchy) Messages.Send(b, "OnLevelWasLoaded", index);

@@ -67,7 +67,6 @@ namespace DRARITEC.Animation
 		            ns.Add(string.Empty, string.Empty);
 					xmlSerializer.Serialize(xmlWriter, obj, ns);
 					writer.Flush();
-					writer.Close();
 				}
 			}
 		}
@@ -269,14 +268,13 @@ namespace DRARITEC.Animation
 			target.TimeToPlay = TimeToPlay;
 			target.TimeToStop = TimeToStop;
 			target.FXName = FXName;
+			// Looked up again on load because the XML holds no object references.
+			target.FXContainer = controllerTransform.GetComponentInChildren<FXContainer>();
 			int counter = 0;
 			// A name that is not found stores a null mount point, which is logged when played.
 			foreach (var mpName in MountPoints) {
 				target.SetMountPoint(counter++, controllerTransform.gameObject.FindChildRecoursively(mpName));
 			}
-			
-			// Looked up again on load because the XML holds no object references.
-			target.FXContainer = controllerTransform.GetComponentInChildren<FXContainer>();
         }
 	}
 	#endregion

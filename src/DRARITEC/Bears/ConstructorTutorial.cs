@@ -28,6 +28,26 @@ namespace DRARITEC.Bears
             // Runs after base.Awake, so the base class gets the same piece list the Constructor
             // owns.
             PlacableObjects = _constructor.PlacableObjects;
+
+            // A drag cancels the demo and puts its placed piece back without OnItemReturned; the
+            // counter is put right first (these handlers run before the base class's).
+            foreach (var placableObject in PlacableObjects)
+            {
+                placableObject.DragStarted += PlacableObjectDragStarted;
+            }
+        }
+
+        private void PlacableObjectDragStarted(PlacableObject placableObject)
+        {
+            foreach (var po in PlacableObjects)
+            {
+                po.DragStarted -= PlacableObjectDragStarted;
+            }
+
+            if (TutorialPlacableObject != null && TutorialPlacableObject.IsPlaced)
+            {
+                _constructor.PlacedObjectsCnt--;
+            }
         }
 
         protected override void OnItemReturned(PlacableObject placableObject)

@@ -55,6 +55,8 @@ namespace DRARITEC.Bears
 
             _container.Resolve<InAppPurchaseManager>().Init();
 
+            _container.Resolve<Banner.QuaroLorWrapper>().Init();
+
             TextAsset versionText = Resources.Load<TextAsset>("Version");
 
             if (versionText != null)
@@ -129,6 +131,11 @@ namespace DRARITEC.Bears
             if (_statsCollector != null)
             {
                 _statsCollector.SceneStart(SceneManager.GetActiveScene().name);
+            }
+
+            if (SceneManager.GetActiveScene().name == "Map")
+            {
+                _container.Resolve<Banner.QuaroLorWrapper>().ShowBannerIfPossible();
             }
         }
     }

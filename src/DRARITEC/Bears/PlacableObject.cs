@@ -329,6 +329,7 @@ namespace DRARITEC.Bears
                 // Each frame advances t by deltaTime × 6, so the move takes about 1/6 second.
                 t += Time.deltaTime * 6f;
             }
+            transform.localPosition = newPos;
         }
 
 

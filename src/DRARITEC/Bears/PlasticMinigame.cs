@@ -105,7 +105,7 @@ namespace DRARITEC.Bears
         /// Runs once; later calls return at once, so RequiredShape can call it every frame after
         /// the shape is matched.
         /// </summary>
-        public void Done()
+        public override void Done()
         {
             if (_isDone)
             {

@@ -35,7 +35,7 @@ namespace DRARITEC.Bears
         private IEnumerator InitOnTheNextFrame()
         {
             // Waits a frame so the pants container has its items before they are collected.
-            yield return new WaitForEndOfFrame();
+            yield return null;
             
             PlacableObjects = PantsContainer.GetComponentsInChildren<PlacableObject>();
             Init();

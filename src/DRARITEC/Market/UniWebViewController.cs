@@ -113,7 +113,7 @@ namespace DRARITEC.Market
                 _webView.OnReceivedMessage -= OnReceivedMessage;
                 
                 _webView.Hide();
-                Destroy(_webView.gameObject);
+                Destroy(_webView);
                 _webView = null;
             }
         }

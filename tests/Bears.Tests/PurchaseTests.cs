@@ -1,0 +1,117 @@
+using System.Collections.Generic;
+using System.Linq;
+using DRARITEC.Bears.InApp;
+using DRARITEC.IAP;
+using DRARITEC.UI;
+using UnityEngine;
+using Xunit;
+
+namespace Bears.Tests
+{
+    public class PurchaseTests
+    {
+        [Fact]
+        public void UnpaidPurchasePassesTheGateAndFails()
+        {
+            var results = new List<string[]>();
+            var iap = StartAndListen(results);
+            OpenCatchPurchase();
+            Game.Click(Game.FindObject<PurchasePopup>(), "BuyButton");
+            EngineHost.RunFor(1f);
+            AnswerGate(true);
+            EngineHost.RunFor(1f);
+
+            Assert.Equal(new[] { "Error", "The purchase failed. Please try again later." }, MessageTexts());
+            Assert.Equal(new string[][] { null }, results);
+            Assert.Contains(Hits(), h => h.Action == "DenyPurchase");
+            Assert.False(iap.IsPurchased("Catch"));
+            Assert.False(Game.Resolve<UIController>().GetComponentsInChildren<UISprite>(true).Single(s => s.name == "Fader").gameObject.activeSelf);
+        }
+
+        [Fact]
+        public void WrongAnswerAndNoInternetCancel()
+        {
+            var results = new List<string[]>();
+            StartAndListen(results);
+            OpenCatchPurchase();
+            Game.Click(Game.FindObject<PurchasePopup>(), "BuyButton");
+            EngineHost.RunFor(1f);
+            AnswerGate(false);
+            Assert.Null(Game.FindObject<ParentControlPopup>());
+            Assert.Null(MessageTexts());
+            Assert.Single(results);
+            Assert.False(IAPManager.Instance.PurchaseInProgress);
+
+            EngineHost.InternetReachability = NetworkReachability.NotReachable;
+            OpenCatchPurchase();
+            Game.Click(Game.FindObject<PurchasePopup>(), "BuyButton");
+            EngineHost.RunFor(1f);
+            Assert.Null(Game.FindObject<ParentControlPopup>());
+            Assert.Equal(new[] { "No Internet", "Please check your Internet connection and try again." }, MessageTexts());
+            Assert.Equal(new string[][] { null, null }, results);
+            Assert.False(IAPManager.Instance.PurchaseInProgress);
+        }
+
+        [Fact]
+        public void RestoreOwnsNothingAndOnlyAPaidProductUnlocksItsNames()
+        {
+            var results = new List<string[]>();
+            var iap = StartAndListen(results);
+            var restored = new List<bool>();
+            iap.OnRestorePurchaseFinished += restored.Add;
+            OpenCatchPurchase();
+            Game.Click(Game.FindObject<PurchasePopup>(), "RestoreButton");
+            Assert.Equal(new[] { true }, restored);
+            Assert.False(iap.IsPurchased("Catch"));
+
+            AppStore.MarkPaid("com.fenbemex.bebebearsfree.allminigame");
+            Game.Click(Game.FindObject<PurchasePopup>(), "BuyButton");
+            EngineHost.RunFor(1f);
+            AnswerGate(true);
+            EngineHost.RunFor(1f);
+
+            Assert.Contains("Catch", results.Single());
+            Assert.True(iap.IsPurchased("Catch") && iap.IsPurchased("Plastic"));
+            Assert.False(iap.IsPurchased("Wearing"));
+            Assert.Contains(Hits(), h => h.Action == "Purchase" && h.Label == "com.fenbemex.bebebearsfree.allminigame");
+            var marker = GameObject.Find("Catch").GetComponentInChildren<DRARITEC.Bears.InappDependentActivatableObject>(true);
+            Assert.True(marker.GetComponentsInChildren<Transform>(true).Single(t => t.name == "Unlocked(Clone)").gameObject.activeSelf);
+        }
+
+        private static InAppPurchaseManager StartAndListen(List<string[]> results)
+        {
+            Game.Start();
+            var iap = Game.Resolve<InAppPurchaseManager>();
+            iap.OnPurchaseSuccess += results.Add;
+            return iap;
+        }
+
+        /// <summary>A tap on the map's locked Catch entry opens its purchase popup.</summary>
+        private static void OpenCatchPurchase()
+        {
+            Game.Click(GameObject.Find("Catch").transform, "Button");
+            Assert.NotNull(Game.FindObject<PurchasePopup>());
+        }
+
+        /// <summary>The adult reads "a × b = ?" and clicks the button showing the product (or another one).</summary>
+        private static void AnswerGate(bool right)
+        {
+            var gate = Game.FindObject<ParentControlPopup>();
+            var q = gate.GetComponentsInChildren<UILabel>().First(l => l.name == "Question").text.Split(' ');
+            var product = (int.Parse(q[0]) * int.Parse(q[2])).ToString();
+            Game.Click(gate.GetComponentsInChildren<UIButton>()
+                .First(b => b.name.StartsWith("Answer") && (b.GetComponentInChildren<UILabel>().text == product) == right).gameObject);
+        }
+
+        private static string[] MessageTexts()
+        {
+            var popup = Game.FindObject<MessagePopup>();
+            return popup == null ? null : popup.GetComponentsInChildren<UILabel>().Select(l => l.text).ToArray();
+        }
+
+        private static List<GoogleAnalyticsV3.Hit> Hits()
+        {
+            return Game.Find<GoogleAnalyticsV3>("GAv3_Bears").Hits;
+        }
+    }
+}

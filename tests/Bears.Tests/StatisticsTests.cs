@@ -1,0 +1,63 @@
+using System.Collections.Generic;
+using System.Linq;
+using DRARITEC;
+using DRARITEC.Crafties.Banner;
+using DRARITEC.Statistics;
+using DRARITEC.UI;
+using UnityEngine;
+using Xunit;
+
+namespace Bears.Tests
+{
+    public class StatisticsTests
+    {
+        [Fact]
+        public void FirstStartSendsRegistrationLoginAndTheMapAndAButtonSendsItsPush()
+        {
+            Game.Start();
+            var button = new GameObject("SettingsButton");
+            button.AddComponent<UIButton>();
+            button.AddComponent<ButtonStatEvent>();
+            Game.Click(button);
+
+            var hits = Hits();
+            Assert.Equal(new[] { "session  start ", "event User Registration ", "event User Login ", "screenview   Map" }, hits.Take(4).Select(Text));
+            Assert.Equal("event UI ButtonPush Button=SettingsButton", Text(hits.Last()));
+        }
+
+        [Fact]
+        public void ASecondStartSendsNoRegistrationAndAPurchaseHitCarriesItsStartTime()
+        {
+            Game.Start();
+            Game.Restart();
+            Assert.DoesNotContain(Hits(), h => h.Action == "Registration");
+            Assert.Contains(Hits(), h => h.Action == "Login");
+            Game.Click(Game.FindObject<NGUIBannerView>(), "CloseButton");
+            EngineHost.RunFor(1f);
+
+            AppStore.MarkPaid("com.fenbemex.bebebearsfree.allminigame");
+            var ui = Game.Find<UIController>("UIController");
+            Game.Click(GameObject.Find("Catch").GetComponentsInChildren<UIButton>().First().gameObject);
+            var started = System.DateTime.Now.ToUnixTimestamp();
+            Game.Click(ui.CurrentPopup, "BuyButton");
+            EngineHost.RunFor(1f);
+            var gate = (ParentControlPopup)ui.CurrentPopup;
+            var answer = EngineHost.GetField<int>(gate, "_answer").ToString();
+            Game.Click(gate.GetComponentsInChildren<UILabel>().First(l => l.text == answer).transform.parent.gameObject);
+
+            var purchase = Hits().Single(h => h.Action == "Purchase");
+            Assert.Equal("event InApp Purchase com.fenbemex.bebebearsfree.allminigame", Text(purchase));
+            Assert.InRange(purchase.Value, started, started + 1);
+        }
+
+        private static List<GoogleAnalyticsV3.Hit> Hits()
+        {
+            return Game.Find<GoogleAnalyticsV3>("GAv3_Bears").Hits;
+        }
+
+        private static string Text(GoogleAnalyticsV3.Hit hit)
+        {
+            return string.Join(" ", hit.Type, hit.Category, hit.Action, hit.Label);
+        }
+    }
+}
