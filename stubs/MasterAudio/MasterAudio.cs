@@ -47,11 +47,6 @@ namespace DarkTonic.MasterAudio
             }
         }
 
-        public static void StopAllOfSound(string group)
-        {
-            Playing.Remove(group);
-        }
-
         public static bool IsSoundGroupPlaying(string group)
         {
             List<Voice> voices;

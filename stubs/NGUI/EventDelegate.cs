@@ -154,11 +154,4 @@ public class EventDelegate
         list.Clear();
         return Add(list, callback);
     }
-
-    /// <summary>Removes the callback from the list; false if it was not there.</summary>
-    public static bool Remove(List<EventDelegate> list, Callback callback)
-    {
-        var found = list.FirstOrDefault(d => d != null && d.Matches(callback));
-        return found != null && list.Remove(found);
-    }
 }

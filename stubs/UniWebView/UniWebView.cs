@@ -47,11 +47,4 @@ public class UniWebView : MonoBehaviour
         var h = OnReceivedMessage;
         if (h != null) h(this, new UniWebViewMessage(pageUrl));
     }
-
-    /// <summary>The host's part: the device's back button; the view closes when the handler agrees.</summary>
-    public void PressBack()
-    {
-        var h = OnWebViewShouldClose;
-        if (h == null || h(this)) Hide();
-    }
 }

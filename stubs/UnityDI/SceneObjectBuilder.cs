@@ -82,11 +82,6 @@ namespace UnityDI.SceneObjectBinding
             return (T)Resolve(typeof(T), null);
         }
 
-        public T Resolve<T>(string name)
-        {
-            return (T)Resolve(typeof(T), name);
-        }
-
         /// <summary>Sets every public property marked [Dependency] on the object.</summary>
         public void BuildUp(object target)
         {

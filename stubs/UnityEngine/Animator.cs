@@ -67,9 +67,6 @@ namespace UnityEngine
         public void SetTrigger(string name) { _parameters[name] = true; }
         public void ResetTrigger(string name) { _parameters[name] = false; }
         public void SetFloat(string name, float value) { _parameters[name] = value; }
-        public float GetFloat(string name) { return _parameters.TryGetValue(name, out var v) && v is float f ? f : 0f; }
-        public void SetInteger(string name, int value) { _parameters[name] = value; }
-        public int GetInteger(string name) { return _parameters.TryGetValue(name, out var v) && v is int i ? i : 0; }
 
         internal float Length(string state)
         {

@@ -7,7 +7,6 @@ namespace UnityEngine
     public enum LogType
     {
         Error = 0,
-        Assert = 1,
         Warning = 2,
         Log = 3,
         Exception = 4
@@ -23,8 +22,6 @@ namespace UnityEngine
     public enum DeviceType
     {
         Unknown = 0,
-        Handheld = 1,
-        Console = 2,
         Desktop = 3
     }
 
@@ -105,16 +102,6 @@ namespace UnityEngine
     {
         public static float time { get { return (float)Runtime.Time; } }
         public static float deltaTime { get { return EngineHost.DeltaTime; } }
-        public static float unscaledDeltaTime { get { return EngineHost.DeltaTime; } }
-        // Simulated: the host's frames are the clock.
-        public static float realtimeSinceStartup { get { return (float)Runtime.Time; } }
-        public static int frameCount { get { return Runtime.FrameCount; } }
-    }
-
-    public static class Screen
-    {
-        public static int width { get { return EngineHost.ScreenWidth; } }
-        public static int height { get { return EngineHost.ScreenHeight; } }
     }
 
     public static class SystemInfo

@@ -11,11 +11,6 @@ namespace UnityEngine.Events
     {
         [NonSerialized] private List<UnityAction> _listeners = new List<UnityAction>();
 
-        public void AddListener(UnityAction call)
-        {
-            Listeners().Add(call);
-        }
-
         public void Invoke()
         {
             foreach (var call in Listeners().ToArray()) call();

@@ -6,8 +6,7 @@ namespace UnityEngine
 {
     public enum SendMessageOptions
     {
-        RequireReceiver = 0,
-        DontRequireReceiver = 1
+        RequireReceiver = 0
     }
 
     public sealed class GameObject : Object
@@ -17,10 +16,6 @@ namespace UnityEngine
         internal bool _asset;
         internal bool _dontDestroyOnLoad;
         private Transform _transform;
-
-        public GameObject() : this("New Game Object")
-        {
-        }
 
         public GameObject(string name)
         {
@@ -61,11 +56,6 @@ namespace UnityEngine
         }
 
         internal bool IsAsset { get { return _transform.root.gameObject._asset; } }
-
-        public bool CompareTag(string tag)
-        {
-            return this.tag == tag;
-        }
 
         public void SetActive(bool value)
         {
@@ -188,11 +178,6 @@ namespace UnityEngine
             {
                 Debug.LogError("SendMessage " + methodName + " has no receiver!");
             }
-        }
-
-        public void SendMessage(string methodName, SendMessageOptions options)
-        {
-            SendMessage(methodName, null, options);
         }
 
         public static GameObject Find(string name)

@@ -13,12 +13,6 @@ namespace UnityEngine
         Canceled = 4
     }
 
-    public enum KeyCode
-    {
-        None = 0,
-        Escape = 27
-    }
-
     public struct Touch
     {
         public int fingerId { get; set; }
@@ -45,13 +39,7 @@ namespace UnityEngine
         private static Vector3 _mousePosition;
 
         public static Touch[] touches { get { return (Touch[])_touches.Clone(); } }
-        public static int touchCount { get { return _touches.Length; } }
         public static Vector3 mousePosition { get { return _mousePosition; } }
-
-        public static Touch GetTouch(int index)
-        {
-            return _touches[index];
-        }
 
         public static bool GetMouseButton(int button)
         {
@@ -63,11 +51,6 @@ namespace UnityEngine
             return button == 0 && Find0(t => t.phase == TouchPhase.Began);
         }
 
-        public static bool GetMouseButtonUp(int button)
-        {
-            return button == 0 && Find0(t => t.phase == TouchPhase.Ended);
-        }
-
         private static bool Find0(System.Func<Touch, bool> test)
         {
             foreach (var t in _touches)
@@ -77,8 +60,6 @@ namespace UnityEngine
             return false;
         }
 
-        public static bool GetKey(KeyCode key) { return false; }
-        public static bool GetKeyDown(KeyCode key) { return false; }
         public static float GetAxis(string axisName) { return 0f; }
 
         private static Finger Get(int id, bool create)

@@ -8,8 +8,6 @@ namespace UnityEngine
     public enum CollisionFlags
     {
         None = 0,
-        Sides = 1,
-        Above = 2,
         Below = 4
     }
 
@@ -127,12 +125,6 @@ namespace UnityEngine
             velocity = motion / EngineHost.DeltaTime;
             isGrounded = motion.y <= 0f;
             return isGrounded ? CollisionFlags.Below : CollisionFlags.None;
-        }
-
-        public bool SimpleMove(Vector3 speed)
-        {
-            Move(new Vector3(speed.x, 0f, speed.z) * Time.deltaTime);
-            return isGrounded;
         }
 
         internal override bool Segment(out Vector3 a, out Vector3 b, out float r)

@@ -13,8 +13,6 @@ namespace UnityEngine
         private Material _sharedMaterial;
         [NonSerialized] private bool _instanced;
 
-        public bool enabled { get; set; } = true;
-
         public Material sharedMaterial
         {
             get { return _sharedMaterial; }
@@ -175,13 +173,6 @@ namespace UnityEngine
             base.width = width;
             base.height = height;
             _pixels = new Color[width * height];
-        }
-
-        public Color[] GetPixels() { return (Color[])_pixels.Clone(); }
-
-        public void SetPixels(Color[] colors)
-        {
-            Array.Copy(colors, _pixels, Math.Min(colors.Length, _pixels.Length));
         }
 
         public void Apply()

@@ -22,7 +22,6 @@ namespace UnityEngine
         }
 
         public string text { get { return Encoding.UTF8.GetString(_bytes).TrimStart('\uFEFF'); } }
-        public byte[] bytes { get { return (byte[])_bytes.Clone(); } }
 
         public override string ToString()
         {
@@ -82,7 +81,6 @@ namespace UnityEngine
 
         public static void SetInt(string key, int value) { Values[key] = value; }
         public static int GetInt(string key, int defaultValue = 0) { return Values.TryGetValue(key, out var v) && v is int i ? i : defaultValue; }
-        public static void SetString(string key, string value) { Values[key] = value; }
         public static string GetString(string key, string defaultValue = "") { return Values.TryGetValue(key, out var v) && v is string s ? s : defaultValue; }
     }
 }

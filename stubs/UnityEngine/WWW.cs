@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Net.Http;
-using System.Text;
 using System.Threading.Tasks;
 
 namespace UnityEngine
@@ -24,7 +23,6 @@ namespace UnityEngine
         public bool isDone { get { return _isDone; } }
         public string error { get { return _isDone ? _error : null; } }
         public byte[] bytes { get { return _isDone ? _bytes : new byte[0]; } }
-        public string text { get { return _isDone ? Encoding.UTF8.GetString(_bytes) : ""; } }
 
         // Header names as the server sent them (looked up case-insensitively), plus "STATUS".
         public Dictionary<string, string> responseHeaders { get { return _isDone ? _headers : new Dictionary<string, string>(); } }

@@ -10,7 +10,5 @@ namespace DRARITEC.Animation
         int MountPointsCount { get; }
 
         void SetMountPoint(int idx, Transform obj);
-
-        Transform GetMountPoint(int idx);
     }
 }

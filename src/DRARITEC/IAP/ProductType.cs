@@ -3,7 +3,6 @@ namespace DRARITEC.IAP
     public enum ProductType
     {
         Consumable,
-        NonConsumable,
-        Subscription
+        NonConsumable
     }
 }

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using DRARITEC.Audio;
 using DRARITEC.Bears.InApp;
-using DRARITEC.Promo;
 using DRARITEC.UserInput;
 using UnityDI.SceneObjectBinding;
 using UnityEngine;
@@ -15,7 +14,7 @@ namespace DRARITEC.UI
     /// The interface that lives across scenes: scene changes behind the fader, the back button out
     /// of a minigame, and the popups, which are instantiated under this object.
     /// </summary>
-    public class UIController : SceneObject, IUserInterface
+    public class UIController : SceneObject
     {
         private const string MapScene = "Map";
 
@@ -43,8 +42,6 @@ namespace DRARITEC.UI
         [SerializeField]
         private GameObject _purchaseFullVersionPopupPrefab;
 
-        [SerializeField]
-        private GameObject _promocodesEnterWindowPrefab;
 
         private float _faderAlpha;
 
@@ -227,20 +224,6 @@ namespace DRARITEC.UI
         public void ShowMessage(string title, string text, MessagePopup.MessagePopupButtonEnum button)
         {
             ((MessagePopup)ShowPopup(_messagePopupPrefab)).SetMessage(title, text, button);
-        }
-
-        /// <summary>
-        /// The text's Localization key is the response's name.
-        /// </summary>
-        public void ShowMessagePopup(ServerResponse response)
-        {
-            ShowMessage(Localization.Get("PROMOCODE"), Localization.Get(response.ToString()),
-                MessagePopup.MessagePopupButtonEnum.CloseButton);
-        }
-
-        public void ShowPromocodesEnterWindow()
-        {
-            ShowPopup(_promocodesEnterWindowPrefab);
         }
 
         private IEnumerator ChangeScene(string scene, Playlist playlist)

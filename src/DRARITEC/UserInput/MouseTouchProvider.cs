@@ -6,34 +6,9 @@ namespace DRARITEC.UserInput
     /// <summary>
     /// Reads the mouse in the editor: button 0 held down is one touch, the wheel is DeltaZoom.
     /// </summary>
-    internal class MouseTouchProvider : ITouchProvider
+    internal class MouseTouchProvider : UnityTouchProvider
     {
-        private List<Touch> _touches = new List<Touch>();
-        private float _deltaZoom;
-
-        public IEnumerable<Touch> Touches
-        {
-            get
-            {
-                return _touches;
-            }
-        }
-
-        public float DeltaZoom
-        {
-            get
-            {
-                return _deltaZoom;
-            }
-        }
-
-        public void ClearTouches()
-        {
-            _touches = new List<Touch>();
-            _deltaZoom = 0;
-        }
-
-        public void Update()
+        public override void Update()
         {
             _touches = new List<Touch>();
             if (Input.GetMouseButton(0))

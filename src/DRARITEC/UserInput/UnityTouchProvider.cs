@@ -9,8 +9,8 @@ namespace DRARITEC.UserInput
     /// </summary>
     internal class UnityTouchProvider : ITouchProvider
     {
-        private List<Touch> _touches = new List<Touch>();
-        private float _deltaZoom;
+        protected List<Touch> _touches = new List<Touch>();
+        protected float _deltaZoom;
         private bool _pinching;
         private float _pinchDistance;
 
@@ -36,7 +36,7 @@ namespace DRARITEC.UserInput
             _deltaZoom = 0;
         }
 
-        public void Update()
+        public virtual void Update()
         {
             _touches = new List<Touch>();
             foreach (var touch in Input.touches)

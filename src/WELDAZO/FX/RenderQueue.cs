@@ -5,10 +5,6 @@ namespace WELDAZO.FX
     /// </summary>
     public enum RenderQueue
     {
-        Background = 1000,
-        Geometry = 2000,
-        AlphaTest = 2450,
-        Transparent = 3000,
-        Overlay = 4000
+        Geometry = 2000
     }
 }

@@ -14,13 +14,5 @@ namespace UnityEngine
             }
             return min < max ? Generator.Next(min, max) : min - Generator.Next(0, min - max);
         }
-
-        /// <summary>A number in [min, max], both included.</summary>
-        public static float Range(float min, float max)
-        {
-            return min + (max - min) * value;
-        }
-
-        public static float value { get { return (float)Generator.NextDouble(); } }
     }
 }
