@@ -20,7 +20,7 @@ namespace Bears.Tests
             Assert.Equal(new Vector3(0.5f, 0.5f, 0.5f), view.GetComponentsInChildren<UITexture>().Single(t => t.name == "Texture").transform.localScale);
 
             Game.Click(view, "Texture");
-            AnswerGate(true);
+            Game.AnswerGate(true);
             Assert.Equal(new[] { "https://promo.example/page" }, EngineHost.OpenedUrls);
             Assert.Equal(new[] { "BannerShown", "BannerClicked", "StoreOpened" }, BannerHits());
 
@@ -39,7 +39,7 @@ namespace Bears.Tests
 
             Game.Restart();
             Game.Click(Game.FindObject<NGUIBannerView>(), "Texture");
-            AnswerGate(false);
+            Game.AnswerGate(false);
             Assert.Null(Game.FindObject<ParentControlPopup>());
             Assert.Empty(EngineHost.OpenedUrls);
             Assert.Equal(new[] { "BannerShown", "BannerClicked" }, BannerHits());
@@ -50,16 +50,6 @@ namespace Bears.Tests
             Assert.False(Game.Resolve<UIController>().IsMapDisabled);
             var message = Game.FindObject<MessagePopup>().GetComponentsInChildren<UILabel>().Select(l => l.text);
             Assert.Equal(new[] { "No Internet", "Please check your Internet connection and try again." }, message);
-        }
-
-        /// <summary>The adult reads "a × b = ?" and clicks the button showing the product (or another one).</summary>
-        private static void AnswerGate(bool right)
-        {
-            var gate = Game.FindObject<ParentControlPopup>();
-            var q = gate.GetComponentsInChildren<UILabel>().First(l => l.name == "Question").text.Split(' ');
-            var product = (int.Parse(q[0]) * int.Parse(q[2])).ToString();
-            Game.Click(gate.GetComponentsInChildren<UIButton>()
-                .First(b => b.name.StartsWith("Answer") && (b.GetComponentInChildren<UILabel>().text == product) == right).gameObject);
         }
 
         private static string[] BannerHits()

@@ -1,4 +1,5 @@
 using System.Linq;
+using DRARITEC.UI;
 using UnityDI.SceneObjectBinding;
 using UnityEngine;
 using Xunit;
@@ -54,6 +55,16 @@ namespace Bears.Tests
         public static void Click(Component owner, string button)
         {
             Click(owner.GetComponentsInChildren<Transform>(true).First(t => t.name == button).gameObject);
+        }
+
+        /// <summary>The adult reads "a × b = ?" and clicks the button showing the product (or another one).</summary>
+        public static void AnswerGate(bool right)
+        {
+            var gate = FindObject<ParentControlPopup>();
+            var q = gate.GetComponentsInChildren<UILabel>().First(l => l.name == "Question").text.Split(' ');
+            var product = (int.Parse(q[0]) * int.Parse(q[2])).ToString();
+            Click(gate.GetComponentsInChildren<UIButton>()
+                .First(b => b.name.StartsWith("Answer") && (b.GetComponentInChildren<UILabel>().text == product) == right).gameObject);
         }
 
         /// <summary>A finger put down at a screen point for a frame, then lifted.</summary>

@@ -18,7 +18,7 @@ namespace Bears.Tests
             OpenCatchPurchase();
             Game.Click(Game.FindObject<PurchasePopup>(), "BuyButton");
             EngineHost.RunFor(1f);
-            AnswerGate(true);
+            Game.AnswerGate(true);
             EngineHost.RunFor(1f);
 
             Assert.Equal(new[] { "Error", "The purchase failed. Please try again later." }, MessageTexts());
@@ -36,7 +36,7 @@ namespace Bears.Tests
             OpenCatchPurchase();
             Game.Click(Game.FindObject<PurchasePopup>(), "BuyButton");
             EngineHost.RunFor(1f);
-            AnswerGate(false);
+            Game.AnswerGate(false);
             Assert.Null(Game.FindObject<ParentControlPopup>());
             Assert.Null(MessageTexts());
             Assert.Single(results);
@@ -67,7 +67,7 @@ namespace Bears.Tests
             AppStore.MarkPaid("com.fenbemex.bebebearsfree.allminigame");
             Game.Click(Game.FindObject<PurchasePopup>(), "BuyButton");
             EngineHost.RunFor(1f);
-            AnswerGate(true);
+            Game.AnswerGate(true);
             EngineHost.RunFor(1f);
 
             Assert.Contains("Catch", results.Single());
@@ -91,16 +91,6 @@ namespace Bears.Tests
         {
             Game.Click(GameObject.Find("Catch").transform, "Button");
             Assert.NotNull(Game.FindObject<PurchasePopup>());
-        }
-
-        /// <summary>The adult reads "a × b = ?" and clicks the button showing the product (or another one).</summary>
-        private static void AnswerGate(bool right)
-        {
-            var gate = Game.FindObject<ParentControlPopup>();
-            var q = gate.GetComponentsInChildren<UILabel>().First(l => l.name == "Question").text.Split(' ');
-            var product = (int.Parse(q[0]) * int.Parse(q[2])).ToString();
-            Game.Click(gate.GetComponentsInChildren<UIButton>()
-                .First(b => b.name.StartsWith("Answer") && (b.GetComponentInChildren<UILabel>().text == product) == right).gameObject);
         }
 
         private static string[] MessageTexts()

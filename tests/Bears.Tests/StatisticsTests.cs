@@ -41,9 +41,7 @@ namespace Bears.Tests
             var started = System.DateTime.Now.ToUnixTimestamp();
             Game.Click(ui.CurrentPopup, "BuyButton");
             EngineHost.RunFor(1f);
-            var gate = (ParentControlPopup)ui.CurrentPopup;
-            var answer = EngineHost.GetField<int>(gate, "_answer").ToString();
-            Game.Click(gate.GetComponentsInChildren<UILabel>().First(l => l.text == answer).transform.parent.gameObject);
+            Game.AnswerGate(true);
 
             var purchase = Hits().Single(h => h.Action == "Purchase");
             Assert.Equal("event InApp Purchase com.fenbemex.bebebearsfree.allminigame", Text(purchase));
