@@ -117,19 +117,21 @@ public static partial class Scenes
 
     private static GameObject PurchasePopupPrefab()
     {
-        var prefab = EngineHost.CreatePrefab("PurchasePopup");
-        var popup = prefab.AddComponent<PurchasePopup>();
-        EngineHost.SetField(popup, "_itemSprite", Child(prefab, "Item").AddComponent<UISprite>());
-        Button(prefab, "BuyButton", new Vector3(0, -100, 0), popup, "Buy");
-        Button(prefab, "RestoreButton", new Vector3(150, -100, 0), popup, "Restore");
-        Button(prefab, "CloseButton", new Vector3(200, 150, 0), popup, "Close");
+        var prefab = PurchasePrefab<PurchasePopup>();
+        EngineHost.SetField(prefab.GetComponent<PurchasePopup>(), "_itemSprite", Child(prefab, "Item").AddComponent<UISprite>());
         return prefab;
     }
 
     private static GameObject PurchaseFullVersionPopupPrefab()
     {
-        var prefab = EngineHost.CreatePrefab("PurchaseFullVersionPopup");
-        var popup = prefab.AddComponent<PurchaseFullVersionPopup>();
+        return PurchasePrefab<PurchaseFullVersionPopup>();
+    }
+
+    /// <summary>A purchase offer: Buy, Restore and Close buttons.</summary>
+    private static GameObject PurchasePrefab<T>() where T : Popup
+    {
+        var prefab = EngineHost.CreatePrefab(typeof(T).Name);
+        var popup = prefab.AddComponent<T>();
         Button(prefab, "BuyButton", new Vector3(0, -100, 0), popup, "Buy");
         Button(prefab, "RestoreButton", new Vector3(150, -100, 0), popup, "Restore");
         Button(prefab, "CloseButton", new Vector3(200, 150, 0), popup, "Close");
