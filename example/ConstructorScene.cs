@@ -28,7 +28,7 @@ public static partial class Scenes
     }
 
     /// <summary>The selection window: a panel sliding in over a fader, with a grid of one item a minigame
-    /// cloned from an inactive template whose click selects the item by its name.</summary>
+    /// cloned from an inactive template.</summary>
     private static SelectMinigameWnd ConstructorSelectWnd(GameObject loader, UITweener selectButton)
     {
         var go = Child(loader, "SelectMinigameWnd");
@@ -45,7 +45,20 @@ public static partial class Scenes
         scroll.AddComponent<UIScrollView>();
         var grid = Child(scroll, "Grid").AddComponent<UIGrid>();
 
-        var item = Button(scroll, "Item", Vector3.zero, wnd, "Select");
+        SelectItem(scroll, wnd);
+
+        EngineHost.SetField(wnd, "_uiGrid", grid);
+        EngineHost.SetField(wnd, "_uiTweenPanelPosition", panelTween);
+        EngineHost.SetField(wnd, "_uiTweenFaderAlpha", faderTween);
+        EngineHost.SetField(wnd, "_uiTweenSelectLevel", selectButton);
+        return wnd;
+    }
+
+    /// <summary>A selection window's inactive item template: a button whose click selects the item by its
+    /// name, with an opened and a locked look.</summary>
+    public static GameObject SelectItem(GameObject parent, SelectMinigameWnd wnd)
+    {
+        var item = Button(parent, "Item", Vector3.zero, wnd, "Select");
         var select = item.GetComponent<UIButton>().onClick[0].parameters[0];
         select.obj = item;
         select.field = "name";
@@ -56,13 +69,8 @@ public static partial class Scenes
             Child(child, "Shadow").AddComponent<UISprite>();
         }
         item.SetActive(false);
-
-        EngineHost.SetField(wnd, "_uiGrid", grid);
         EngineHost.SetField(wnd, "_scrollViewItem", item.AddComponent<UIDragScrollView>());
-        EngineHost.SetField(wnd, "_uiTweenPanelPosition", panelTween);
-        EngineHost.SetField(wnd, "_uiTweenFaderAlpha", faderTween);
-        EngineHost.SetField(wnd, "_uiTweenSelectLevel", selectButton);
-        return wnd;
+        return item;
     }
 
     private static T ConstructorTween<T>(GameObject go) where T : UITweener

@@ -32,14 +32,7 @@ public static partial class Scenes
         EngineHost.SetField(level, "_selectMiniGameWnd", wnd);
         EngineHost.SetField(wnd, "ConfigFileName", "Config/Generated/Plastic.csv");
         EngineHost.SetField(wnd, "_uiGrid", Child(Child(wndGo, "ScrollView").AddComponent<UIScrollView>().gameObject, "Grid").AddComponent<UIGrid>());
-        var item = EngineHost.CreatePrefab("Item");
-        foreach (var state in new[] { "Opened", "Locked" })
-        {
-            var child = Child(item, state);
-            Child(child, "Sprite").AddComponent<UISprite>();
-            Child(child, "Shadow").AddComponent<UISprite>();
-        }
-        EngineHost.SetField(wnd, "_scrollViewItem", item.AddComponent<UIDragScrollView>());
+        SelectItem(wndGo, wnd);
         var panel = wndGo.AddComponent<TweenPosition>();
         panel.from = wndGo.transform.localPosition;
         panel.to = new Vector3(0, 0, -5);

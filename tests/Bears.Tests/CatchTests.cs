@@ -66,6 +66,24 @@ namespace Bears.Tests
             Assert.Empty(errors);
         }
 
+        [Fact]
+        public void NextAfterTwoLevelsShowsAThirdOtherThanTheOneBefore()
+        {
+            var errors = EnterCatch();
+            var shown = new List<string>();
+            for (int i = 0; i < 3; i++)
+            {
+                var game = Game.FindObject<CatchMinigame>();
+                shown.Add(game.name);
+                game.Done();
+                EngineHost.RunFor(2.1f);
+                Game.Click(game.GetComponentInChildren<ResultWnd>(), "NextButton");
+            }
+            Assert.NotEqual(shown[2], Game.FindObject<CatchMinigame>().name);
+            Assert.NotEqual(shown[1], shown[2]);
+            Assert.Empty(errors);
+        }
+
         private static List<string> EnterCatch()
         {
             Game.Start();

@@ -75,6 +75,19 @@ namespace Bears.Tests
             Assert.True(clay.GetComponentInChildren<PlaceHolder>().GetComponent<UISprite>().enabled);
         }
 
+        [Fact]
+        public void AnItemTappedInTheSelectionWindowShowsThatFigure()
+        {
+            var clay = EnterPlastic();
+            var level = Game.FindObject<PlasticLevelLoader>();
+            Game.Click(level, "SelectButton");
+            EngineHost.RunFor(0.5f);
+            var other = new[] { "PlasticOwl", "PlasticHorse", "PlasticRocket" }.First(n => clay.name != n + "(Clone)");
+            Game.Click(level.SelectShapeWnd.GetComponentInChildren<UIGrid>().transform.Find(other).gameObject);
+            EngineHost.Step();
+            Assert.Equal(other + "(Clone)", Game.FindObject<PlasticMinigame>().name);
+        }
+
         private static PlasticMinigame EnterPlastic()
         {
             Game.Start();

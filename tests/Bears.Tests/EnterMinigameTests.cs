@@ -32,7 +32,8 @@ namespace Bears.Tests
             Assert.Equal("Constructor", SceneManager.GetActiveScene().name);
             Assert.Equal("CleanHiddenTheme", PlaylistController.Started.Last());
 
-            new GameObject("Minigame(Clone)").AddComponent<MinigameBase>().GoToMap();
+            EngineHost.RunFor(2f);
+            Game.Click(GameObject.Find("BackButton"));
             EngineHost.RunFor(1f);
             Assert.Equal("Map", SceneManager.GetActiveScene().name);
             Assert.Equal(walked, EndlessLandscape.Instance.ActiveHero.transform.position);

@@ -68,18 +68,23 @@ namespace DRARITEC.Bears
         }
 
         /// <summary>
-        /// Picks among purchased items that are not in the recent history. With a single configured
-        /// item the filter is bypassed so that one item is always returned.
+        /// Picks among purchased items that are not in the recent history, or when none is left,
+        /// that are not the most recent. With a single configured item the filter is bypassed so
+        /// that one item is always returned.
         /// </summary>
         public string GetRandomMinigame()
         {
             var items = MinigameItems.Where(m => InAppManager.IsPurchased(m.Name)).Except(_recentlyPlayedMinigames).ToArray();
+            if (items.Length == 0)
+            {
+                items = MinigameItems.Where(m => InAppManager.IsPurchased(m.Name)).Except(_recentlyPlayedMinigames.Skip(_recentlyPlayedMinigames.Count - 1)).ToArray();
+            }
             var itemsTmp = MinigameItems.Count == 1 ? MinigameItems.ToArray() : items;
             var probabilityList = itemsTmp;
 
-            // Math.Max keeps the upper bound at least 1 for Random.Range, but if the filtered
-            // array is empty, index 0 still throws, so at least one purchased, non-recent item
-            // must exist.
+            // Math.Max keeps the upper bound at least 1 for Random.Range. With two purchased items
+            // both recent, only the most recent one is left out, so at least one purchased item
+            // other than the last one must exist.
             var item = probabilityList[Random.Range(0, Math.Max(1, probabilityList.Length))];
 
             return item.Name;
