@@ -4,6 +4,7 @@ using System;
 using System.Linq;
 using DRARITEC.Animation;
 using DRARITEC.Bears;
+using DRARITEC.UI;
 using UnityEngine;
 
 public static partial class Scenes
@@ -59,6 +60,7 @@ public static partial class Scenes
         return prefab;
     }
 
+    /// <summary>The result window: the hero with the finished picture and a button back to the map.</summary>
     private static GameObject EraserResultPrefab()
     {
         var prefab = EngineHost.CreatePrefab("EraserResultWnd");
@@ -66,6 +68,8 @@ public static partial class Scenes
         EngineHost.SetField(wnd, "_autumnAtlas", EngineHost.CreatePrefab("AutumnAtlas").AddComponent<UIAtlas>());
         EngineHost.SetField(wnd, "_snowAtlas", EngineHost.CreatePrefab("SnowAtlas").AddComponent<UIAtlas>());
         EngineHost.SetField(wnd, "_heroSprite", Child(prefab, "Hero").AddComponent<UISprite>());
+        // Back to the map, as the back button goes.
+        Button(prefab, "MapButton", new Vector3(0, -250, 0), UnityEngine.Object.FindObjectOfType<UIController>(), "GoBack");
         return prefab;
     }
 }

@@ -201,10 +201,10 @@ public class Eraser : MinigameBase
         var xNorm = (clampedX - minXBound) / (maxXBound - minXBound);
         var yNorm = (clampedY - minYBound) / (maxYBound - minYBound);
 
-        // Multiplying by (count − 1) sends only the far edge to the last cell. With 3 columns,
-        // xNorm 0.9 → cell 1.
-        var xCell = (int)(xNorm * (ColumnsCount - 1));
-        var yCell = (int)(yNorm * (RowsCount - 1));
+        // The normalised position is spread over all the cells, the far edge kept in the last one.
+        // With 3 columns, xNorm 0.9 → cell 2.
+        var xCell = Mathf.Min((int)(xNorm * ColumnsCount), ColumnsCount - 1);
+        var yCell = Mathf.Min((int)(yNorm * RowsCount), RowsCount - 1);
 
         // Index is column-major: a 3 × 3 grid with xCell 2 and yCell 1 gives 1 + 3·2 = 7.
         var index = yCell + RowsCount * xCell;

@@ -49,6 +49,26 @@ namespace Bears.Tests
             var sprite = eraser.GetComponentsInChildren<UISprite>().Single(s => s.name == "Hero");
             Assert.Equal("CHA_Kesha_Eraser_Complete", sprite.spriteName);
             Assert.Equal(eraser._miniGame == MiniGame.EraserAutumn ? "AutumnAtlas" : "SnowAtlas", sprite.atlas.name);
+
+            Game.Click(eraser.GetComponentInChildren<EraserResultWnd>(), "MapButton");
+            EngineHost.RunFor(1f);
+            Assert.Equal("Map", SceneManager.GetActiveScene().name);
+        }
+
+        [Fact]
+        public void AStrokeThroughTheMiddleOfAThirdWipesThatThirdsCellAlone()
+        {
+            Game.Start();
+            var eraser = EnterEraser();
+            // Top-right first: cell i is column i / 3 from the left, row i % 3 from the bottom.
+            for (int i = 8; i >= 0; i--)
+            {
+                var middle = new Vector2(312 + 200 * (i / 3), 184 + 200 * (i % 3));
+                Drag(Enumerable.Range(-3, 7).Select(d => middle + new Vector2(10 * d, 0)));
+                EngineHost.TouchUp();
+                EngineHost.Step();
+                Assert.Equal(Enumerable.Range(0, 9).Select(c => c < i), eraser.Grid);
+            }
         }
 
         [Fact]
