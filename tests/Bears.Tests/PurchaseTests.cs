@@ -78,6 +78,31 @@ namespace Bears.Tests
             Assert.True(marker.GetComponentsInChildren<Transform>(true).Single(t => t.name == "Unlocked(Clone)").gameObject.activeSelf);
         }
 
+        [Fact]
+        public void AfterAFailedStoreStartAndItsRetryABuyIsHandledOnce()
+        {
+            Game.Start();
+            EngineHost.InternetReachability = NetworkReachability.NotReachable;
+            Game.Restart();
+            var iap = Game.Resolve<InAppPurchaseManager>();
+            var results = new List<string[]>();
+            iap.OnPurchaseSuccess += results.Add;
+            Assert.False(iap.Inited);
+            EngineHost.InternetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+            EngineHost.RunFor(10f);
+            Assert.True(iap.Inited);
+
+            OpenCatchPurchase();
+            Game.Click(Game.FindObject<PurchasePopup>(), "BuyButton");
+            EngineHost.RunFor(1f);
+            Assert.Single(Object.FindObjectsOfType<ParentControlPopup>());
+            Game.AnswerGate(true);
+            EngineHost.RunFor(1f);
+            Assert.Null(Game.FindObject<ParentControlPopup>());
+            Assert.Single(Object.FindObjectsOfType<MessagePopup>(), m => m.GetComponentsInChildren<UILabel>().Any(l => l.text == "The purchase failed. Please try again later."));
+            Assert.Equal(new string[][] { null }, results);
+        }
+
         private static InAppPurchaseManager StartAndListen(List<string[]> results)
         {
             Game.Start();

@@ -72,8 +72,8 @@ namespace DRARITEC.Bears.InApp
         public bool InAppPurchaseInProgress { get; private set; }
 
         /// <summary>
-        /// Can run again from InitFailed after 10 seconds; the purchase and restore handlers are
-        /// added again on each retry.
+        /// Can run again from InitFailed after 10 seconds; InitFailed removes every handler added
+        /// here, so a retry adds each one once.
         /// </summary>
         public void Init()
         {
@@ -272,6 +272,12 @@ namespace DRARITEC.Bears.InApp
 
             IAPManager.Instance.InitSucceeded -= InitSucceeded;
             IAPManager.Instance.InitFailed -= InitFailed;
+            IAPManager.Instance.PurchaseSucceeded -= PurchaseSucceeded;
+            IAPManager.Instance.PurchaseCanceled -= PurchaseCanceled;
+            IAPManager.Instance.PurchaseFailed -= PurchaseFailed;
+            IAPManager.Instance.RestoreSucceeded -= RestoreSucceeded;
+            IAPManager.Instance.RestoreFailed -= RestoreFailed;
+            IAPManager.Instance.NeedParentalControl -= OnNeedParentalControl;
 
             Invoke("Init", 10);
         }
