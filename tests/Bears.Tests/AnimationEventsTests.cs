@@ -64,22 +64,22 @@ namespace Bears.Tests
         }
 
         [Fact]
-        public void ContainerRestartsAPlayingEntryAndTheTrailStretchesBetweenMounts()
+        public void ContainerRestartsAPlayingEntryAndTheTrailStretchesBetweenTheLastPlaysMounts()
         {
             Game.Start();
             var hero = GameObject.Find("Kesha");
             var container = hero.GetComponentInChildren<FXContainer>();
             GameObject hand = hero.transform.Find("Hand").gameObject, foot = hero.transform.Find("Foot").gameObject;
             container.Play("RunTrail", new[] { hand, foot });
-            container.Play("RunTrail", new[] { hand, foot });
+            container.Play("RunTrail", new[] { foot, hand });
             foot.transform.position += new Vector3(3, 0, 0);
             EngineHost.Step(2);
 
             var trail = Trail(hero).transform;
             Assert.Single(hero.GetComponentsInChildren<PrefabFX>(true));
             Assert.True(trail.GetComponentInChildren<ParticleSystem>().isPlaying);
-            AssertNear(hand.transform.position, trail.TransformPoint(new Vector3(-0.5f, 0, 0)));
-            AssertNear(foot.transform.position, trail.TransformPoint(new Vector3(0.5f, 0, 0)));
+            AssertNear(foot.transform.position, trail.TransformPoint(new Vector3(-0.5f, 0, 0)));
+            AssertNear(hand.transform.position, trail.TransformPoint(new Vector3(0.5f, 0, 0)));
 
             container.Stop("RunTrail");
             Assert.False(trail.gameObject.activeSelf);

@@ -67,7 +67,20 @@ namespace DRARITEC.Animation
                 }
             
 
-            var mountableFx = GetMountableFX(cEntry);
+            PlayingFX playingFx;
+            // Starting an entry that is already playing restarts it and sends the old instance
+            // back to the pool.
+            if (_playingFxs.TryGetValue(entryName, out playingFx))
+            {
+                playingFx.Stop();
+                _playingFxs.Remove(entryName);
+            }
+
+            // Spawned under the first mount point even when it is null, which then throws.
+            var poolObject = PoolManagerSingleton.Pop(cEntry.PrefabFX.gameObject, Vector3.zero, mountPoints.First().transform, true);
+
+            // The popped instance, new or reused from the pool, takes this event's mount points.
+            var mountableFx = GetMountableFX(poolObject.Instance);
             if (mountableFx != null)
             {
                 int idx = 0;
@@ -84,19 +97,8 @@ namespace DRARITEC.Animation
                 if (idx < mountableFx.MountPointsCount)
                     Debug.LogError("Not enougth mount points for '"+ cEntry.EntryName + "'");
             }
-                
-        
-            PlayingFX playingFx;
-            // Starting an entry that is already playing restarts it and sends the old instance
-            // back to the pool.
-            if (_playingFxs.TryGetValue(entryName, out playingFx))
-            {
-                playingFx.Stop();
-                _playingFxs.Remove(entryName);
-            }
 
-            // Spawned under the first mount point even when it is null, which then throws.
-            playingFx = new PlayingFX(PoolManagerSingleton.Pop(cEntry.PrefabFX.gameObject, Vector3.zero, mountPoints.First().transform, true));
+            playingFx = new PlayingFX(poolObject);
             _playingFxs.Add(entryName, playingFx.Play());
         }
 
@@ -116,7 +118,7 @@ namespace DRARITEC.Animation
             var cEntry = _containerEntries.FirstOrDefault(ci => ci.EntryName == entryName);
             if (cEntry != null)
             {
-                var mountableFx = GetMountableFX(cEntry);
+                var mountableFx = GetMountableFX(cEntry.PrefabFX.gameObject);
                 if (mountableFx != null)
                 {
                     return mountableFx.MountPointsCount;
@@ -128,10 +130,10 @@ namespace DRARITEC.Animation
             return 1;
         }
         
-        static IMountableFX GetMountableFX(FXContainerEntry entry) 
+        static IMountableFX GetMountableFX(GameObject fx) 
         {
-            // Only the first IMountableFX on the prefab is used.
-            var cmpnts = entry.PrefabFX.gameObject.GetComponents(typeof(IMountableFX));
+            // Only the first IMountableFX on the object is used.
+            var cmpnts = fx.GetComponents(typeof(IMountableFX));
             if (cmpnts != null && cmpnts.Length > 0)
                 return cmpnts[0] as IMountableFX;
 
