@@ -1,6 +1,7 @@
 // The host's part: the Constructor scene. Its level loader shows the assembly puzzles listed in
 // Config/Generated/Constructor.csv; the puzzles are Resources prefabs at the paths listed there.
 using DRARITEC.Bears;
+using DRARITEC.Statistics;
 using UnityEngine;
 using UnityEngine.Events;
 
@@ -45,7 +46,7 @@ public static partial class Scenes
         scroll.AddComponent<UIScrollView>();
         var grid = Child(scroll, "Grid").AddComponent<UIGrid>();
 
-        SelectItem(scroll, wnd);
+        SelectItem(scroll, wnd).AddComponent<ButtonStatEvent>();
 
         EngineHost.SetField(wnd, "_uiGrid", grid);
         EngineHost.SetField(wnd, "_uiTweenPanelPosition", panelTween);

@@ -11,6 +11,7 @@ using DRARITEC.Crafties.Banner;
 using DRARITEC.Crafties.Notifications;
 using DRARITEC.Market;
 using DRARITEC.NetLog;
+using DRARITEC.Statistics;
 using DRARITEC.UI;
 using QuaroLor;
 using UnityEngine;
@@ -80,7 +81,9 @@ public static partial class Scenes
         var controller = root.AddComponent<UIController>();
         EngineHost.SetField(controller, "_uiCamera", camera);
         EngineHost.SetField(controller, "_fader", fader);
-        EngineHost.SetField(controller, "_backButton", Button(root, "BackButton", new Vector3(-450, 320, 0), null, null));
+        var back = Button(root, "BackButton", new Vector3(-450, 320, 0), null, null);
+        back.AddComponent<ButtonStatEvent>();
+        EngineHost.SetField(controller, "_backButton", back);
         EngineHost.SetField(controller, "_messagePopupPrefab", MessagePopupPrefab());
         EngineHost.SetField(controller, "_parentControlPopupPrefab", ParentControlPopupPrefab());
         EngineHost.SetField(controller, "_purchasePopupPrefab", PurchasePopupPrefab());
@@ -251,7 +254,7 @@ public static partial class Scenes
         var prefab = EngineHost.CreatePrefab("EnterMiniGamePopup");
         var popup = prefab.AddComponent<EnterMiniGamePopup>();
         EngineHost.SetField(popup, "_entrySprite", Child(prefab, "Entry").AddComponent<UISprite>());
-        Button(prefab, "PlayButton", new Vector3(0, -100, 0), popup, "Play");
+        Button(prefab, "PlayButton", new Vector3(0, -100, 0), popup, "Play").AddComponent<ButtonStatEvent>();
         Button(prefab, "CloseButton", new Vector3(200, 150, 0), popup, "Close");
         return prefab;
     }

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using DRARITEC;
 using DRARITEC.Crafties.Banner;
-using DRARITEC.Statistics;
 using DRARITEC.UI;
 using UnityEngine;
 using Xunit;
@@ -15,14 +14,12 @@ namespace Bears.Tests
         public void FirstStartSendsRegistrationLoginAndTheMapAndAButtonSendsItsPush()
         {
             Game.Start();
-            var button = new GameObject("SettingsButton");
-            button.AddComponent<UIButton>();
-            button.AddComponent<ButtonStatEvent>();
-            Game.Click(button);
+            Game.Click(GameObject.Find("Eraser").GetComponentsInChildren<UIButton>().First().gameObject);
+            Game.Click(Game.Find<UIController>("UIController").CurrentPopup, "PlayButton");
 
             var hits = Hits();
             Assert.Equal(new[] { "session  start ", "event User Registration ", "event User Login ", "screenview   Map" }, hits.Take(4).Select(Text));
-            Assert.Equal("event UI ButtonPush Button=SettingsButton", Text(hits.Last()));
+            Assert.Equal("event UI ButtonPush Button=PlayButton", Text(hits.Last()));
         }
 
         [Fact]
