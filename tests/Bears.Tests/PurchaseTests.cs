@@ -89,6 +89,14 @@ namespace Bears.Tests
             iap.OnPurchaseSuccess += results.Add;
             Assert.False(iap.Inited);
             EngineHost.InternetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+            OpenCatchPurchase();
+            Game.Click(Game.FindObject<PurchasePopup>(), "BuyButton");
+            EngineHost.RunFor(1f);
+            Assert.Null(Game.FindObject<ParentControlPopup>());
+            Assert.Equal(new[] { "Error", "The purchase failed. Please try again later." }, MessageTexts());
+            Assert.Equal(new string[][] { null }, results);
+            Game.Click(Game.FindObject<MessagePopup>(), "CloseButton");
+            results.Clear();
             EngineHost.RunFor(10f);
             Assert.True(iap.Inited);
 

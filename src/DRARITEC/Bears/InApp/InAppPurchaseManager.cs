@@ -72,8 +72,8 @@ namespace DRARITEC.Bears.InApp
         public bool InAppPurchaseInProgress { get; private set; }
 
         /// <summary>
-        /// Can run again from InitFailed after 10 seconds; InitFailed removes every handler added
-        /// here, so a retry adds each one once.
+        /// Can run again from InitFailed after 10 seconds; each purchase, restore and gate handler
+        /// is removed just before it is added, so a retry still holds each one once.
         /// </summary>
         public void Init()
         {
@@ -82,11 +82,17 @@ namespace DRARITEC.Bears.InApp
             Debug.Log("Init IAPManager");
             IAPManager.Instance.InitSucceeded += InitSucceeded;
             IAPManager.Instance.InitFailed += InitFailed;
+            IAPManager.Instance.PurchaseSucceeded -= PurchaseSucceeded;
             IAPManager.Instance.PurchaseSucceeded += PurchaseSucceeded;
+            IAPManager.Instance.PurchaseCanceled -= PurchaseCanceled;
             IAPManager.Instance.PurchaseCanceled += PurchaseCanceled;
+            IAPManager.Instance.PurchaseFailed -= PurchaseFailed;
             IAPManager.Instance.PurchaseFailed += PurchaseFailed;
+            IAPManager.Instance.RestoreSucceeded -= RestoreSucceeded;
             IAPManager.Instance.RestoreSucceeded += RestoreSucceeded;
+            IAPManager.Instance.RestoreFailed -= RestoreFailed;
             IAPManager.Instance.RestoreFailed += RestoreFailed;
+            IAPManager.Instance.NeedParentalControl -= OnNeedParentalControl;
             IAPManager.Instance.NeedParentalControl += OnNeedParentalControl;
 
             var projectId = "6";
@@ -272,12 +278,6 @@ namespace DRARITEC.Bears.InApp
 
             IAPManager.Instance.InitSucceeded -= InitSucceeded;
             IAPManager.Instance.InitFailed -= InitFailed;
-            IAPManager.Instance.PurchaseSucceeded -= PurchaseSucceeded;
-            IAPManager.Instance.PurchaseCanceled -= PurchaseCanceled;
-            IAPManager.Instance.PurchaseFailed -= PurchaseFailed;
-            IAPManager.Instance.RestoreSucceeded -= RestoreSucceeded;
-            IAPManager.Instance.RestoreFailed -= RestoreFailed;
-            IAPManager.Instance.NeedParentalControl -= OnNeedParentalControl;
 
             Invoke("Init", 10);
         }
