@@ -45,12 +45,13 @@ public static partial class Scenes
         EngineHost.SetField(banner, "_bannerViewPrefab", BannerViewPrefab());
         EngineHost.SetField(banner, "_promotedPageUrl", "https://promo.example/page");
 
+        // Built before the UI, which takes it as a dependency when it wakes.
+        var market = new GameObject("MarketController").AddComponent<MarketController>();
         var ui = BuildUi();
         EngineHost.SetField(iap, "_parentControlPrefab", EngineHost.GetField<GameObject>(ui, "_parentControlPopupPrefab"));
 
         new GameObject("SceneController").AddComponent<SceneController>();
         new GameObject("GAv3_Bears").AddComponent<GoogleAnalyticsV3>();
-        var market = new GameObject("MarketController").AddComponent<MarketController>();
         Button(ui.gameObject, "MarketButton", new Vector3(450, 320, 0), market, "ShowMarket");
 
         // The remote log points at this machine, never at the address the code names.

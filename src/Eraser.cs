@@ -213,7 +213,8 @@ public class Eraser : MinigameBase
 
         if (erased)
         {
-            // The remaining count is taken before this cell is cleared. With 9 cells and 0.8, the
+            Grid[index] = false;
+            // The remaining count is taken after this cell is cleared. With 9 cells and 0.8, the
             // game finishes when fewer than 1.8, that is 1 or 0, remain.
             var dustCount = Grid.Count(b => b);
             var dustCountNorm = dustCount / (float)(RowsCount * ColumnsCount);
@@ -221,7 +222,6 @@ public class Eraser : MinigameBase
             {
                 Finished();
             }
-            Grid[index] = false;
 
             // The inset of ErazeSpriteSize on each side is split evenly across the cells.
             var spriteWidth = (DustBounds.size.x - ErazeSpriteSize.x * 2) / _columnsCount;

@@ -83,6 +83,11 @@ namespace Bears.Tests
 
             container.Stop("RunTrail");
             Assert.False(trail.gameObject.activeSelf);
+
+            // An entry added without a prefab yet counts one mount point.
+            container.AddNewEntry();
+            container.ContainerEntries.Last().EntryName = "Dust";
+            Assert.Equal(1, container.GetMountPointsCount("Dust"));
         }
 
         private static GameObject Trail(GameObject hero)

@@ -30,7 +30,7 @@ namespace Bears.Tests
             Game.Click(ui.CurrentPopup, "PlayButton");
             EngineHost.RunFor(1f);
             Assert.Equal("Constructor", SceneManager.GetActiveScene().name);
-            Assert.Equal("CleanHiddenTheme", PlaylistController.Started.Last());
+            Assert.Equal("PlasticPuzzleTheme", PlaylistController.Started.Last());
 
             EngineHost.RunFor(2f);
             Game.Click(GameObject.Find("BackButton"));

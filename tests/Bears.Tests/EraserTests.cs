@@ -27,9 +27,9 @@ namespace Bears.Tests
             Assert.Equal("KeshaEraser", hero.name);
             Assert.True(hero.activeSelf);
 
-            // 8 of 9 cells wiped: more than (1 - 0.8) of the dust is left.
-            Drag(Cells.Take(8));
-            Assert.Equal(1, eraser.Grid.Count(c => c));
+            // 7 of 9 cells wiped: more than (1 - 0.8) of the dust is left.
+            Drag(Cells.Take(7));
+            Assert.Equal(2, eraser.Grid.Count(c => c));
             Assert.False(eraser.IsDone);
             Assert.False(hero.GetComponentInChildren<Animator>().GetBool("IsIdle"));
             Assert.True(hero.GetComponentInChildren<ParticleSystem>().isPlaying);
@@ -37,7 +37,7 @@ namespace Bears.Tests
             EngineHost.TouchMove(Cells[8]);
             EngineHost.Step();
             Assert.True(eraser.IsDone);
-            Assert.Equal(9, eraser.GetComponentsInChildren<UISprite>().Count(s => s.name == "EraserSprite(Clone)"));
+            Assert.Equal(8, eraser.GetComponentsInChildren<UISprite>().Count(s => s.name == "EraserSprite(Clone)"));
             Assert.True(hero.transform.position.x > 0 && hero.transform.position.y > 0);
             Assert.False(hero.GetComponentInChildren<ParticleSystem>().isPlaying);
             Assert.False(BearsConfig.IsActivedMiniGame(eraser._miniGame));
@@ -60,8 +60,9 @@ namespace Bears.Tests
         {
             Game.Start();
             var eraser = EnterEraser();
-            // Top-right first: cell i is column i / 3 from the left, row i % 3 from the bottom.
-            for (int i = 8; i >= 0; i--)
+            // Top-right first: cell i is column i / 3 from the left, row i % 3 from the bottom. The
+            // eighth cell wiped finishes the game.
+            for (int i = 8; i >= 1; i--)
             {
                 var middle = new Vector2(312 + 200 * (i / 3), 184 + 200 * (i % 3));
                 Drag(Enumerable.Range(-3, 7).Select(d => middle + new Vector2(10 * d, 0)));

@@ -30,6 +30,10 @@ namespace Bears.Tests
                 Assert.Equal(new[] { "android_index.html", "logo.png" }, manifest.Keys.OrderBy(k => k));
 
                 Game.Click(GameObject.Find("MarketButton"));
+                Game.AnswerGate(false);
+                Assert.Null(GameObject.Find("WebView"));
+                Game.Click(GameObject.Find("MarketButton"));
+                Game.AnswerGate(true);
                 var view = GameObject.Find("WebView").GetComponent<UniWebView>();
                 Assert.True(view.Shown);
                 var page = new Uri(Path.Combine(local, "android_index.html")).AbsoluteUri;

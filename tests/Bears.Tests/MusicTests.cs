@@ -25,7 +25,7 @@ namespace Bears.Tests
             EngineHost.RunFor(1f);
             ui.GoToMap();
             EngineHost.RunFor(1f);
-            Assert.Equal(new[] { "Default", "PlasticPuzzleTheme", "Default" }, PlaylistController.Started);
+            Assert.Equal(new[] { "Default", "CleanHiddenTheme", "Default" }, PlaylistController.Started);
         }
 
         [Fact]

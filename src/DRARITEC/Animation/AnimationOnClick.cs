@@ -139,8 +139,8 @@ namespace DRARITEC.Animation
 
                         foreach (var hit in hits)
                         {
-                            // Hits this object or one of its child colliders; every matching hit
-                            // in the ray fires the trigger again.
+                            // Hits this object or one of its child colliders; the first matching
+                            // hit in the ray fires the trigger, once per tap.
                             if (hit.transform == transform ||
                                 _colliders.Any(b => b.transform == hit.transform))
                             {
@@ -156,6 +156,7 @@ namespace DRARITEC.Animation
                                     // idle state.
                                     Invoke("EndStartAnimation", 0.5f);
                                 }
+                                break;
                             }
                         }
                     }

@@ -116,7 +116,7 @@ namespace DRARITEC.Animation
         public int GetMountPointsCount(string entryName)
         {
             var cEntry = _containerEntries.FirstOrDefault(ci => ci.EntryName == entryName);
-            if (cEntry != null)
+            if (cEntry != null && cEntry.PrefabFX != null)
             {
                 var mountableFx = GetMountableFX(cEntry.PrefabFX.gameObject);
                 if (mountableFx != null)
@@ -125,8 +125,8 @@ namespace DRARITEC.Animation
                 }
             }
 
-            // Entries that are unknown or not mountable use one mount point, as CompositeFXEvent
-            // does.
+            // Entries that are unknown, have no prefab or are not mountable use one mount point, as
+            // CompositeFXEvent does.
             return 1;
         }
         

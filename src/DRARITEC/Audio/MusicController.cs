@@ -41,13 +41,11 @@ namespace DRARITEC.Audio
         {
             switch (playlist)
             {
-                // The enum names and the playlist names are mapped as written here and do not
-                // match word for word.
                 case Playlist.PlasticOrPuzzleOrHidden:
-                    SwitchTo("CleanHiddenTheme");
+                    SwitchTo("PlasticPuzzleTheme");
                     break;
                 case Playlist.CleanOrWearing:
-                    SwitchTo("PlasticPuzzleTheme");
+                    SwitchTo("CleanHiddenTheme");
                     break;
                 case Playlist.FishingOrPhoto:
                     SwitchTo("FishingPhotoTheme");

@@ -21,7 +21,7 @@ namespace DRARITEC.Market
 
         public void ShowMarket()
         {
-            TryToOpenMarket();
+            ShowParentControl();
         }
 
         private void TryToOpenMarket()

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 using DRARITEC.Audio;
 using DRARITEC.Bears.InApp;
+using DRARITEC.Market;
 using DRARITEC.UserInput;
 using UnityDI.SceneObjectBinding;
 using UnityEngine;
@@ -51,6 +52,9 @@ namespace DRARITEC.UI
         [Dependency]
         public IInputController InputController { get; set; }
 
+        [Dependency]
+        public MarketController MarketController { private get; set; }
+
         public bool IsMapDisabled { get; private set; }
 
         /// <summary>
@@ -74,6 +78,7 @@ namespace DRARITEC.UI
             DontDestroyOnLoad(gameObject);
             _faderAlpha = _fader.color.a;
             _backButton.GetComponent<UIButton>().onClick.Add(new EventDelegate(GoBack));
+            MarketController.NeedParentalControl += ShowMarketParentalControl;
         }
 
         /// <summary>
@@ -195,6 +200,24 @@ namespace DRARITEC.UI
         public ParentControlPopup ShowParentalControlPopup()
         {
             return (ParentControlPopup)ShowPopup(_parentControlPopupPrefab);
+        }
+
+        /// <summary>
+        /// The market opens only once its parental gate is passed.
+        /// </summary>
+        private void ShowMarketParentalControl()
+        {
+            ShowParentalControlPopup().Done += MarketParentalControlDone;
+        }
+
+        private void MarketParentalControlDone(ParentControlPopup sender, bool passed)
+        {
+            sender.Done -= MarketParentalControlDone;
+            HideCurrentPopup();
+            if (passed)
+            {
+                MarketController.OnParentalControlPassed();
+            }
         }
 
         /// <summary>
