@@ -63,6 +63,12 @@ namespace Bears.Tests
                 Assert.Equal(i < 4 ? i - 1 : 0, score.GetComponentsInChildren<UISprite>().Count(s => s.name == "Icon(Clone)"));
             }
             Assert.Equal("4", score.GetComponentInChildren<UILabel>().text);
+
+            // Four lives, a label too, go down to three on an escape.
+            var hp = Game.FindObject<CatchUi>().Hp;
+            hp.Value = 4;
+            Hide(NextMole(), "miss", "idle");
+            Assert.Equal("3", hp.GetComponentInChildren<UILabel>().text);
             Assert.Empty(errors);
         }
 

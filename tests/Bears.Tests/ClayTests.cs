@@ -18,6 +18,9 @@ namespace Bears.Tests
         {
             var clay = EnterPlastic();
             EngineHost.RunFor(3);
+            // The ring's mesh lies in its own space: its first vertex is R right of its centre.
+            var ring = clay.GetComponentInChildren<MassMeshNoJoint>().GetComponent<MeshFilter>().mesh;
+            Assert.True((ring.vertices[0] - new Vector3(100, 0, 0)).magnitude < 1e-3f);
             Push(Clay, Shape);
             var slots = clay.GetComponentsInChildren<PlaceHolder>();
             Assert.All(slots, s => Assert.True(s.GetComponent<UISprite>().enabled));

@@ -63,6 +63,19 @@ namespace Bears.Tests
             }
             Assert.Equal(10, outline.depth);
             Assert.Equal(3, MasterAudio.Played.Count(s => s == "PieceLose"));
+
+            // A drag whose touch ends with no release drops the piece on nothing.
+            var sprite = piece.GetComponentInChildren<UISprite>();
+            var depth = sprite.depth;
+            EngineHost.TouchDown(Vector2.zero);
+            EngineHost.Step();
+            piece.gameObject.SendMessage("OnDragStart");
+            piece.gameObject.SendMessage("OnDrag", new Vector2(100, 0));
+            EngineHost.Step();
+            EngineHost.TouchUp();
+            EngineHost.RunFor(0.5f);
+            Assert.Equal(home, piece.transform.localPosition);
+            Assert.Equal(depth, sprite.depth);
         }
 
         [Fact]

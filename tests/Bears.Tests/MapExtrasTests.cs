@@ -43,7 +43,9 @@ namespace Bears.Tests
             var hero = EndlessLandscape.Instance.ActiveHero;
             Assert.False(marker.activeSelf);
 
-            WalkTo(hero, -6);  // reported 12 from the marker: too near
+            // The landscape lies away from the origin: the hero's distance is taken in the world.
+            EndlessLandscape.Instance.transform.position = new Vector3(6, 0, 0);
+            WalkTo(hero, -6);  // reported 6, then 12 from the marker: too near
             Assert.False(marker.activeSelf);
             WalkTo(hero, -12); // reported 18: beyond 15
             Assert.True(marker.activeSelf);

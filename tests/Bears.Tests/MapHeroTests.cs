@@ -83,6 +83,38 @@ namespace Bears.Tests
             Assert.False(AnimationEvent.IsAnimationEventStarted);
         }
 
+        [Fact]
+        public void ACancelledGagStartsAgainAndARestartAtItsExitPlaysAndGivesTheCameraBack()
+        {
+            Game.Start();
+            var hero = EndlessLandscape.Instance.ActiveHero;
+            var follow = Game.Find<FollowObject>("FollowObject");
+            var swing = Game.Find<AnimationEvent>("Swing");
+            swing.StartAnimationEvent();
+            swing.CancelAnimationEvent();
+            EngineHost.Step(2);
+            Assert.False(AnimationEvent.IsAnimationEventStarted);
+
+            // With two camera points the last is followed, and the hero again after the exit.
+            var top = Scenes.Child(swing.gameObject, "TopCameraPoint", new Vector3(0, 3, 0)).transform;
+            var spared = EngineHost.GetField<SparedAnimation[]>(swing, "_sparedAnimations");
+            EngineHost.SetField(swing, "_sparedAnimations", new[] { spared[0], new SparedAnimation { AnimationCameraPosition = top } });
+            for (int run = 0; run < 2; run++)
+            {
+                hero.Animator.ResetTrigger("Swing");
+                swing.StartAnimationEvent();
+                EngineHost.RunFor(5f);
+                Assert.True(hero.Animator.GetBool("Swing"));
+                Assert.Equal(top, follow.transform.parent);
+                hero.Animator.Play("Swing");
+                EngineHost.RunFor(0.6f);
+                hero.Animator.Play("Idle");
+                Assert.Equal(hero.transform, follow.transform.parent);
+            }
+            EngineHost.RunFor(0.6f);
+            Assert.True(hero.IsControlled);
+        }
+
         private static void TapAt(Vector3 world)
         {
             Game.Tap(Camera.main.WorldToScreenPoint(world));

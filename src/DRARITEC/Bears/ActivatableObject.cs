@@ -67,8 +67,8 @@ namespace DRARITEC.Bears
 
                 var tmp = animator.GetBehaviour<MechanimAnimationEvent>();
                 if (tmp != null) {
-                    // Subscribes on every call and never unsubscribes, so later hides leave extra
-                    // handlers attached.
+                    // Removed first, so later hides keep a single handler attached.
+                    tmp.StateExit -= StateExit;
                     tmp.StateExit += StateExit;
                 } else {
                     // Without the event behaviour there is no exit callback, so this falls back to

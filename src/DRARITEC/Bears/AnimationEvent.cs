@@ -238,8 +238,7 @@ namespace DRARITEC.Bears
         private IEnumerator StartAnimationEventCoroutine(float delay)
         {
             yield return new WaitForSeconds(delay);
-            // A cancel during the delay skips the whole sequence, but IsAnimationEventStarted
-            // stays set.
+            // A cancel during the delay skips the whole sequence and lets a gag start again.
             if (!_cancel)
             {
                 var playerControl = _animatedHero;
@@ -281,10 +280,15 @@ namespace DRARITEC.Bears
 
                 if (interruptableAnimationEvent != null)
                 {
+                    // Removed first, so a gag run several times keeps one handler of each.
+                    interruptableAnimationEvent.Interrupted -= AnimationInterrupted;
                     interruptableAnimationEvent.Interrupted += AnimationInterrupted;
+                    interruptableAnimationEvent.Interrupting -= AnimationInterrupting;
                     interruptableAnimationEvent.Interrupting += AnimationInterrupting;
                 }
 
+                // A hero without an enter point of its own uses this transform.
+                _beginAnimationPosition = transform;
                 if (_animatedHero.HeroType == HeroTypes.Kesha && _keshaEnterPoint != null)
                 {
                     _beginAnimationPosition = _keshaEnterPoint.transform;
@@ -299,6 +303,11 @@ namespace DRARITEC.Bears
                 }
 
                 playerControl.MoveTo(_beginAnimationPosition.position);
+            }
+            else
+            {
+                IsAnimationEventStarted = false;
+                _isExited = true;
             }
         }
 
@@ -380,6 +389,7 @@ namespace DRARITEC.Bears
             if (_lastFollowObject != null)
             {
                 FollowObject.FollowObj = _lastFollowObject;
+                _lastFollowObject = null;
             }
 
             _animationEvent.StateExit -= AnimationEventOnStateExit;
@@ -431,7 +441,9 @@ namespace DRARITEC.Bears
         private IEnumerator WaiSetPlayerContollable()
         {
             yield return new WaitForSeconds(0.5f);
-            _animatedHero.IsControlled = true;
+            // A gag started in the meantime keeps the hero until its own exit.
+            if (!IsAnimationEventStarted)
+                _animatedHero.IsControlled = true;
         }
 
         private void ActiveHeroOnTargetReached(PlayerControl playerControl)
@@ -463,11 +475,12 @@ namespace DRARITEC.Bears
                         }
                     }
 
-                    // Stores the previous camera target so state exit can restore it; with several
-                    // camera positions the last one wins.
+                    // Stores the camera target from before the gag so state exit can restore it; with
+                    // several camera positions the last one is followed.
                     if (sparedAnimation.AnimationCameraPosition != null)
                     {
-                        _lastFollowObject = FollowObject.FollowObj;
+                        if (_lastFollowObject == null)
+                            _lastFollowObject = FollowObject.FollowObj;
                         FollowObject.FollowObj = sparedAnimation.AnimationCameraPosition.gameObject;
                     }
                 }

@@ -83,6 +83,11 @@ namespace DRARITEC.Bears
                 {
                     _sprite.gameObject.SetActive(false);
                 }
+                else if (_sprites.Count == 0)
+                {
+                    // The clones were destroyed past the limit, so the count stays a label.
+                    _label.text = string.Format("{0}", value);
+                }
                 else
                 {
                     // Each decrease above zero removes the oldest clone and plays the heart-lose

@@ -48,6 +48,9 @@ namespace DRARITEC.Bears
             // Reading .material gives this renderer its own instance, which is restored after
             // every fade-in.
             _opaqueMaterial = _renderer.material;
+            // Each object fades its own copy, so objects sharing the transparent material do not
+            // set each other's alpha.
+            _transparentMaterial = new Material(_transparentMaterial);
         }
 
         public void Update()
@@ -93,8 +96,6 @@ namespace DRARITEC.Bears
                 while (val > 0)
                 {
                     val -= 0.1f;
-                    // The alpha is set on the shared serialized material, so every object using it
-                    // fades together.
                     _transparentMaterial.SetFloat("_Alpha", val);
                     yield return new WaitForEndOfFrame();
                 }

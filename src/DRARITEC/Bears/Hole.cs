@@ -18,6 +18,11 @@ namespace DRARITEC.Bears
             MoleObject.Catched += MoleObjectCatched;
         }
 
+        public void OnDestroy()
+        {
+            MoleObject.Catched -= MoleObjectCatched;
+        }
+
         private void MoleObjectCatched(MoleObject obj)
         {
             if (obj == MoleObject)

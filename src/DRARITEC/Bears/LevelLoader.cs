@@ -271,11 +271,11 @@ namespace DRARITEC.Bears
 
             _lastLoadedResource = Resources.Load(path);
            
-            // If the path does not resolve to a GameObject, minigamePrefab is null and the next
-            // line throws before the error log is reached.
+            // If the path does not resolve to a GameObject, minigamePrefab is null and the error
+            // is logged.
             var minigamePrefab = _lastLoadedResource as GameObject;
 
-            var minigame = minigamePrefab.GetComponent<MinigameBase>();
+            var minigame = minigamePrefab != null ? minigamePrefab.GetComponent<MinigameBase>() : null;
             if (minigame != null)
             {
                 ShowMinigame(minigame);

@@ -231,8 +231,9 @@ namespace DRARITEC.Bears
             var vertexes = new System.Collections.Generic.List<Vector3>();
             var triangs = new System.Collections.Generic.List<int>();
 
-            vertexes.Add(firstElement.transform.position);
-            vertexes.AddRange(firstElement.Vertexes.Select(n => n.transform.position));
+            // The mesh's vertices are the elements' positions in this object's space.
+            vertexes.Add(transform.InverseTransformPoint(firstElement.transform.position));
+            vertexes.AddRange(firstElement.Vertexes.Select(n => transform.InverseTransformPoint(n.transform.position)));
 
             // These fan indices are never assigned; the mesh uses the Triangulator output instead.
             for (int i = 1; i < firstElement.Vertexes.Count; ++i)
@@ -243,7 +244,7 @@ namespace DRARITEC.Bears
             }
 
             _mesh.vertices = vertexes.ToArray();
-            // Triangulates in 2D from world x,y, so the ring must stay a simple polygon.
+            // Triangulates in 2D from local x,y, so the ring must stay a simple polygon.
             Triangulator triag = new Triangulator(vertexes.Select(v=>(Vector2)v).ToArray());
             _mesh.triangles = triag.Triangulate();
         }

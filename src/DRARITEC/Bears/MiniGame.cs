@@ -48,7 +48,7 @@ namespace DRARITEC.Bears
             // Distances are reported only while the marker is hidden, i.e. still locked.
             if (!gameObject.activeInHierarchy && EndlessLandscape.Instance.ActiveHero != null)
             {
-                Vector3 heroPosition = EndlessLandscape.Instance.ActiveHero.transform.localPosition;
+                Vector3 heroPosition = EndlessLandscape.Instance.ActiveHero.transform.position;
                 float distance = Vector3.Distance(heroPosition, transform.position);
                 _activator.AddDistance(_miniGame, distance);
             }

@@ -222,6 +222,11 @@ namespace DRARITEC.Bears
                 // half-finished.
                 ReturnToInitialPosition(true);
                 _isDragging = false;
+                _timeSinceDragStarted = 0f;
+                for (var i = 0; i < _sprites.Length; i++)
+                {
+                    _sprites[i].depth = _initialSpriteDepthes[i];
+                }
                 base.OnDragDropRelease(null);
             }
 
@@ -403,10 +408,10 @@ namespace DRARITEC.Bears
                     }
                 }
 
-                // When no touches remain, the drag is ended through the base release.
+                // When no touches remain, the drag is ended as a drop on nothing.
                 if (EndlessLandscape.Instance.UiController.InputController.Touches.Count() == 0)
                 {
-                    base.OnDragDropRelease(null);
+                    OnDragDropRelease(null);
                 }
             }
 

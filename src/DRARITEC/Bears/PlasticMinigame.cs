@@ -128,11 +128,10 @@ namespace DRARITEC.Bears
             // is the shadow of the texture drawn at depth 0.
             _completeFormShadow.mainTexture = _textureShadows.Single(t => t.depth == _textureShadows.Length).mainTexture;
 
-            // The sound is played once per slot, so several slots start it several times in the
-            // same call.
+            // The sound is played once, whatever the number of slots.
+            SoundExtensions.Play(Sound.PlastDone);
             _detailSlots.ForEach(slot =>
             {
-                SoundExtensions.Play(Sound.PlastDone);
                 slot.gameObject.GetComponent<UISprite>().enabled = true;
                 slot.PlacableObjectAccepted += obj =>
                 {

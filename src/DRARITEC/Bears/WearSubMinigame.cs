@@ -143,7 +143,7 @@ namespace DRARITEC.Bears
             // Alpha is reversed only when a scale tween exists, and needs a TweenAlpha as well.
             if (_tweeScale != null)
             {
-                _tweeScale.duration = _tweeScale.duration = .5f;
+                _tweeScale.duration = _tweenAlpha.duration = .5f;
                 _tweeScale.PlayReverse();
                 _tweenAlpha.PlayReverse();
             }
