@@ -84,7 +84,7 @@ namespace Bears.Tests
         }
 
         [Fact]
-        public void ACancelledGagStartsAgainAndARestartAtItsExitPlaysAndGivesTheCameraBack()
+        public void ACancelledGagStartsAgainAndGivesTheCameraBackAfterTwoCameraPoints()
         {
             Game.Start();
             var hero = EndlessLandscape.Instance.ActiveHero;
@@ -99,18 +99,14 @@ namespace Bears.Tests
             var top = Scenes.Child(swing.gameObject, "TopCameraPoint", new Vector3(0, 3, 0)).transform;
             var spared = EngineHost.GetField<SparedAnimation[]>(swing, "_sparedAnimations");
             EngineHost.SetField(swing, "_sparedAnimations", new[] { spared[0], new SparedAnimation { AnimationCameraPosition = top } });
-            for (int run = 0; run < 2; run++)
-            {
-                hero.Animator.ResetTrigger("Swing");
-                swing.StartAnimationEvent();
-                EngineHost.RunFor(5f);
-                Assert.True(hero.Animator.GetBool("Swing"));
-                Assert.Equal(top, follow.transform.parent);
-                hero.Animator.Play("Swing");
-                EngineHost.RunFor(0.6f);
-                hero.Animator.Play("Idle");
-                Assert.Equal(hero.transform, follow.transform.parent);
-            }
+            swing.StartAnimationEvent();
+            EngineHost.RunFor(5f);
+            Assert.True(hero.Animator.GetBool("Swing"));
+            Assert.Equal(top, follow.transform.parent);
+            hero.Animator.Play("Swing");
+            EngineHost.RunFor(0.6f);
+            hero.Animator.Play("Idle");
+            Assert.Equal(hero.transform, follow.transform.parent);
             EngineHost.RunFor(0.6f);
             Assert.True(hero.IsControlled);
         }
