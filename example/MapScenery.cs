@@ -28,12 +28,7 @@ public static partial class Scenes
         EngineHost.SetField(background, "_bgMaterial", land);
         background.offsetLength = -5f;
 
-        var bush = new GameObject("Bush");
-        bush.transform.position = new Vector3(5, 0, -9);
-        bush.AddComponent<MeshFilter>().mesh = new Mesh { bounds = new Bounds(Vector3.zero, new Vector3(2, 2, 2)) };
-        bush.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Diffuse")) { name = "Bush" };
-        EngineHost.SetField(bush.AddComponent<FadableObject>(), "_transparentMaterial",
-            new Material(Shader.Find("Transparent/Diffuse")) { name = "BushTransparent" });
+        Bush("Bush", new Vector3(5, 0, -9), new Material(Shader.Find("Transparent/Diffuse")) { name = "BushTransparent" });
 
         var trail = TrailPrefab();
         foreach (var hero in new[] { "Kesha", "Clod", "Fox" })
@@ -50,6 +45,17 @@ public static partial class Scenes
                 new TextAsset(string.Format(HeroAnimationSettings, hero, sound)));
             go.AddComponent<BaseAnimationController>();
         }
+    }
+
+    /// <summary>A bush that fades to its transparent material while the camera is near.</summary>
+    public static GameObject Bush(string name, Vector3 position, Material transparent)
+    {
+        var bush = new GameObject(name);
+        bush.transform.position = position;
+        bush.AddComponent<MeshFilter>().mesh = new Mesh { bounds = new Bounds(Vector3.zero, new Vector3(2, 2, 2)) };
+        bush.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Diffuse")) { name = "Bush" };
+        EngineHost.SetField(bush.AddComponent<FadableObject>(), "_transparentMaterial", transparent);
+        return bush;
     }
 
     private static MeshRenderer TileRenderer(GameObject tile, string name, Material material)

@@ -42,15 +42,8 @@ namespace Bears.Tests
 
             // A second bush with the same transparent material fades back in on its own.
             GameObject other = null;
-            EngineHost.Build(() =>
-            {
-                other = new GameObject("OtherBush");
-                other.transform.position = bush.transform.position;
-                other.AddComponent<MeshFilter>().mesh = new Mesh { bounds = new Bounds(Vector3.zero, new Vector3(2, 2, 2)) };
-                other.AddComponent<MeshRenderer>().sharedMaterial = opaque;
-                EngineHost.SetField(other.AddComponent<FadableObject>(), "_transparentMaterial",
-                    EngineHost.GetField<Material>(bush.GetComponent<FadableObject>(), "_transparentMaterial"));
-            });
+            EngineHost.Build(() => other = Scenes.Bush("OtherBush", bush.transform.position,
+                EngineHost.GetField<Material>(bush.GetComponent<FadableObject>(), "_transparentMaterial")));
             EngineHost.RunFor(0.5f);
             other.transform.position += new Vector3(20, 0, 0);
             EngineHost.RunFor(0.5f);

@@ -74,10 +74,11 @@ namespace DRARITEC.Bears
         /// </summary>
         public string GetRandomMinigame()
         {
-            var items = MinigameItems.Where(m => InAppManager.IsPurchased(m.Name)).Except(_recentlyPlayedMinigames).ToArray();
+            var purchased = MinigameItems.Where(m => InAppManager.IsPurchased(m.Name));
+            var items = purchased.Except(_recentlyPlayedMinigames).ToArray();
             if (items.Length == 0)
             {
-                items = MinigameItems.Where(m => InAppManager.IsPurchased(m.Name)).Except(_recentlyPlayedMinigames.Skip(_recentlyPlayedMinigames.Count - 1)).ToArray();
+                items = purchased.Except(_recentlyPlayedMinigames.Skip(_recentlyPlayedMinigames.Count - 1)).ToArray();
             }
             var itemsTmp = MinigameItems.Count == 1 ? MinigameItems.ToArray() : items;
             var probabilityList = itemsTmp;
