@@ -1,4 +1,4 @@
-// The QuaroLor ad package's IBannerView and IParentalControl, as the first commit had them (moved beside QuaroLorMain's stand-in).
+// The QuaroLor ad package's interfaces IBannerView and IParentalControl, which the game implements.
 using System;
 using UnityEngine;
 

@@ -1,4 +1,4 @@
-// Stand-in for Unity's Application, Debug, Time, Screen and SystemInfo (UnityEngine) with their enums.
+// Stand-in for Unity's Application, Debug, Time and SystemInfo (UnityEngine) with their enums.
 using System;
 using System.Runtime.InteropServices;
 

@@ -39,7 +39,7 @@ namespace UnityEngine
         internal WaitKind Kind;
         internal int WaitFrame;
         internal bool WaitInEndPhase;
-        internal double WaitUntil;
+        internal double WakeTime;
         internal Coroutine Child;
         internal Func<bool> Condition;
     }
@@ -94,7 +94,7 @@ namespace UnityEngine
                 if (y is WaitForSeconds w)
                 {
                     c.Kind = Coroutine.WaitKind.Seconds;
-                    c.WaitUntil = Runtime.Time + w.Seconds;
+                    c.WakeTime = Runtime.Time + w.Seconds;
                 }
                 else if (y is WaitForEndOfFrame)
                 {
@@ -167,7 +167,7 @@ namespace UnityEngine
                 switch (c.Kind)
                 {
                     case Coroutine.WaitKind.Frame: ready = Runtime.FrameCount > c.WaitFrame; break;
-                    case Coroutine.WaitKind.Seconds: ready = Runtime.Time >= c.WaitUntil - 1e-6; break;
+                    case Coroutine.WaitKind.Seconds: ready = Runtime.Time >= c.WakeTime - 1e-6; break;
                     case Coroutine.WaitKind.Until: ready = c.Condition(); break;
                     case Coroutine.WaitKind.Child: ready = c.Child.Done; break;
                     default: ready = false; break;

@@ -1,4 +1,4 @@
-// Stand-in for Unity's Input, Touch, TouchPhase and KeyCode (UnityEngine): touches the host puts on the device,
+// Stand-in for Unity's Input, Touch and TouchPhase (UnityEngine): touches the host puts on the device,
 // with Unity's per-frame phases; mouse button 0 mirrors finger 0.
 using System.Collections.Generic;
 
@@ -43,15 +43,15 @@ namespace UnityEngine
 
         public static bool GetMouseButton(int button)
         {
-            return button == 0 && Find0(t => t.phase != TouchPhase.Ended);
+            return button == 0 && Finger0Matches(t => t.phase != TouchPhase.Ended);
         }
 
         public static bool GetMouseButtonDown(int button)
         {
-            return button == 0 && Find0(t => t.phase == TouchPhase.Began);
+            return button == 0 && Finger0Matches(t => t.phase == TouchPhase.Began);
         }
 
-        private static bool Find0(System.Func<Touch, bool> test)
+        private static bool Finger0Matches(System.Func<Touch, bool> test)
         {
             foreach (var t in _touches)
             {

@@ -110,7 +110,7 @@ namespace UnityEngine
         }
     }
 
-    // No ground physics: Move moves by the whole motion; SimpleMove moves horizontally without gravity.
+    // No ground physics: Move moves by the whole motion; grounded when the motion does not go up.
     public class CharacterController : Collider
     {
         public Vector3 center { get; set; }

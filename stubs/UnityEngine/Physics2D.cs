@@ -47,7 +47,7 @@ namespace UnityEngine
     {
         public Vector2 size { get; set; } = Vector2.one;
 
-        internal void Corners(out Vector2 center, out Vector2 ax, out Vector2 ay)
+        internal void HalfAxes(out Vector2 center, out Vector2 ax, out Vector2 ay)
         {
             var s = transform.lossyScale;
             var r = transform.rotation;
@@ -58,7 +58,7 @@ namespace UnityEngine
 
         internal override float Distance(Vector2 p)
         {
-            Corners(out var c, out var ax, out var ay);
+            HalfAxes(out var c, out var ax, out var ay);
             var d = p - c;
             float hx = ax.magnitude, hy = ay.magnitude;
             float qx = hx > 0f ? Vector2.Dot(d, ax) / hx : 0f, qy = hy > 0f ? Vector2.Dot(d, ay) / hy : 0f;
@@ -100,8 +100,8 @@ namespace UnityEngine
             if (x is CircleCollider2D cx) return y.Distance(cx.WorldCenter) <= cx.WorldRadius;
             if (y is CircleCollider2D cy) return x.Distance(cy.WorldCenter) <= cy.WorldRadius;
             if (!(x is BoxCollider2D bx) || !(y is BoxCollider2D by)) return false;
-            bx.Corners(out var c1, out var x1, out var y1);
-            by.Corners(out var c2, out var x2, out var y2);
+            bx.HalfAxes(out var c1, out var x1, out var y1);
+            by.HalfAxes(out var c2, out var x2, out var y2);
             var d = c2 - c1;
             foreach (var axis in new[] { x1, y1, x2, y2 })
             {

@@ -190,7 +190,7 @@ namespace UnityEngine
                     int sx = (int)source.x + x, sy = (int)source.y + y, dx = destX + x, dy = destY + y;
                     if (dx < 0 || dy < 0 || dx >= width || dy >= height) continue;
                     _pixels[dy * width + dx] = rt != null && sx >= 0 && sy >= 0 && sx < rt.width && sy < rt.height
-                        ? rt._pixels[sy * rt.width + sx] : new Color(0f, 0f, 0f, 1f);
+                        ? rt._pixels[sy * rt.width + sx] : Color.black;
                 }
             }
         }
