@@ -65,11 +65,11 @@ namespace DRARITEC.Bears
                 animator.SetBool("IsVisible", false); 
 
 
-                var tmp = animator.GetBehaviour<MechanimAnimationEvent>();
-                if (tmp != null) {
+                var animationEvent = animator.GetBehaviour<MechanimAnimationEvent>();
+                if (animationEvent != null) {
                     // Removed first, so later hides keep a single handler attached.
-                    tmp.StateExit -= StateExit;
-                    tmp.StateExit += StateExit;
+                    animationEvent.StateExit -= StateExit;
+                    animationEvent.StateExit += StateExit;
                 } else {
                     // Without the event behaviour there is no exit callback, so this falls back to
                     // an immediate hide.

@@ -123,7 +123,7 @@ namespace DRARITEC.Bears
         public PlayerControl GetPlayerControlFromAnimator(Animator animator)
         {
             // Assumes the Animator sits two levels below the PlayerControl object.
-            return ((Component) animator).transform.parent.parent.GetComponent<PlayerControl>();
+            return animator.transform.parent.parent.GetComponent<PlayerControl>();
         }
 
         public virtual void StartAnimationEvent()
@@ -349,7 +349,7 @@ namespace DRARITEC.Bears
 
 
 
-            var playerControl = ((Component) animator).transform.parent.parent.GetComponent<PlayerControl>();
+            var playerControl = animator.transform.parent.parent.GetComponent<PlayerControl>();
 
             playerControl.IsCurrentlyAnimated = true;
 
@@ -375,7 +375,7 @@ namespace DRARITEC.Bears
         {
             _animationEvent.AnimationEventFrameReached -= TakeObjectAnimationFrameReached;
 
-            var playerControl = ((Component) animator).transform.parent.parent.GetComponent<PlayerControl>();
+            var playerControl = animator.transform.parent.parent.GetComponent<PlayerControl>();
 
             playerControl.TakeObject(_theObjectInteractWithInstance);
         }

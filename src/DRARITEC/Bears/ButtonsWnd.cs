@@ -118,13 +118,13 @@ namespace DRARITEC.Bears
                 switch (_typeFasten)
                 {
                     case TypeFasten.ButtonFasten:
-                        SoundExtensions.Play(Sound.ButtonFasten);
+                        Sound.ButtonFasten.Play();
                         break;
                     case TypeFasten.RivetFasten:
-                        SoundExtensions.Play(Sound.RivetFasten);
+                        Sound.RivetFasten.Play();
                         break;
                     case TypeFasten.VelcroFasten:
-                        SoundExtensions.Play(Sound.VelcroFasten);
+                        Sound.VelcroFasten.Play();
                         break;
                 }
             }

@@ -1,6 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
+using DRARITEC.Bears.Config;
 using UnityDI;
 using UnityEngine;
 using UnityEngine.Events;
@@ -82,9 +83,9 @@ namespace DRARITEC.Bears
 
         void PlacableObjectDragStarted(PlacableObject placableObject)
         {
-            foreach (var placableObject1 in _placableObjects)
+            foreach (var po in _placableObjects)
             {
-                placableObject1.BoxCollider.enabled = false;
+                po.BoxCollider.enabled = false;
             }
         }
 
@@ -111,7 +112,7 @@ namespace DRARITEC.Bears
         private IEnumerator ShowPurchasePopup()
         {
             yield return new WaitForSeconds(0.5f);
-            var count = DRARITEC.Bears.Config.BearsConfig.GetCompleteMinigame(_miniGame);
+            var count = BearsConfig.GetCompleteMinigame(_miniGame);
             // Fires on even non-zero counts (2, 4, …) and resets the count only when the popup is
             // actually shown.
             if (count != 0 && count % 2 == 0)
@@ -120,7 +121,7 @@ namespace DRARITEC.Bears
                 {
                     if (InAppManager.HasInternetConnection() && InAppManager.Inited)
                     {
-                        DRARITEC.Bears.Config.BearsConfig.ResetCompleteMinigame(_miniGame);
+                        BearsConfig.ResetCompleteMinigame(_miniGame);
                         UiController.ShowPurchasePopup("AllInApps");
                     }
                 }

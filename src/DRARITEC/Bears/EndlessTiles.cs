@@ -23,7 +23,7 @@ namespace DRARITEC.Bears
 
         protected int TileCount = 3;
 
-        protected List<GameObject> th = new List<GameObject>();
+        protected List<GameObject> _tiles = new List<GameObject>();
 
         public virtual void Awake()
         {
@@ -45,7 +45,7 @@ namespace DRARITEC.Bears
         {
             var rowLength = TileCount * _tileSize.x;
             var targetX = _target.position.x;
-            foreach (var tile in th)
+            foreach (var tile in _tiles)
             {
                 var position = tile.transform.position;
                 while (position.x < targetX - rowLength / 2)
@@ -67,7 +67,7 @@ namespace DRARITEC.Bears
                 var tile = Instantiate(_tilePrefab);
                 tile.transform.SetParent(transform);
                 tile.transform.localPosition = Vector3.right * (i * _tileSize.x);
-                th.Add(tile);
+                _tiles.Add(tile);
             }
         }
     }

@@ -62,9 +62,7 @@ namespace DRARITEC.Bears
             _bounds.center = transform.position;
             _cameraBounds.center = Camera.transform.position;
 
-            bool bound = _bounds.Intersects(_cameraBounds);
-
-            if (bound)
+            if (_bounds.Intersects(_cameraBounds))
             {
                 FadeOut();
             }

@@ -38,7 +38,7 @@ namespace DRARITEC.Bears
                 transform.SetParent(_followObj.transform);
                 transform.localPosition = Vector3.zero;
 
-                transform.rotation = Quaternion.Euler(0, 0, 0);
+                transform.rotation = Quaternion.identity;
             }
         }
 

@@ -99,12 +99,10 @@ namespace DRARITEC.Bears
             }
 
 
-            // Despite its name, this holds true when the scene can be entered, so the unlocked
-            // marker shows.
-            var isLocked = _gotoScene.CanGotoScene;
+            var isUnlocked = _gotoScene.CanGotoScene;
 
-            _unlockedMarker.gameObject.SetActive(isLocked);
-            _lockedMarker.gameObject.SetActive(!isLocked);
+            _unlockedMarker.gameObject.SetActive(isUnlocked);
+            _lockedMarker.gameObject.SetActive(!isUnlocked);
 
             // Reapplies activation when the marker changes on an object that is already active.
             if (_isActive)

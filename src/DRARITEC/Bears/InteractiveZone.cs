@@ -78,14 +78,14 @@ namespace DRARITEC.Bears
         /// scale and centre offset. Squared distances avoid a square root: a radius of 2 matches a
         /// squared distance below 4.
         /// </summary>
-        bool IsInTrigger(Transform gameObject)
+        bool IsInTrigger(Transform target)
         {
             if (_sphereCollider == null)
             {
                 return false;
             }
             
-            return Vector3.SqrMagnitude(gameObject.position - transform.position) < _sphereCollider.radius * _sphereCollider.radius;
+            return Vector3.SqrMagnitude(target.position - transform.position) < _sphereCollider.radius * _sphereCollider.radius;
         }
 
         public event Action Entered;

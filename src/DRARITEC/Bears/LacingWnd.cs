@@ -40,7 +40,7 @@ namespace DRARITEC.Bears
             // them.
             if (IsInitialized)
             {
-                SoundExtensions.PlayAfterStop(Sound.LaceFasten);
+                Sound.LaceFasten.PlayAfterStop();
             }
 
             if (slider.value >= _maxValue)

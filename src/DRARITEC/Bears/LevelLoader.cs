@@ -10,6 +10,7 @@ using DRARITEC.Statistics;
 using DRARITEC.UI;
 using UnityEngine;
 using UnityDI;
+using UnityDI.SceneObjectBinding;
 using Random = UnityEngine.Random;
 
 namespace DRARITEC.Bears
@@ -18,12 +19,12 @@ namespace DRARITEC.Bears
     /// Loads mini-game prefabs from Resources, parents one instance at a time under this object and
     /// keeps a two-entry history of recently played mini-games so random picks avoid repeats.
     /// </summary>
-    public class LevelLoader : UnityDI.SceneObjectBinding.SceneObject
+    public class LevelLoader : SceneObject
     {
-        [UnityEngine.SerializeField]
+        [SerializeField]
         private SelectMinigameWnd _selectMiniGameWnd;
 
-        [UnityEngine.SerializeField]
+        [SerializeField]
         private UITweener _uiOptionButton;
 
         [Dependency]
@@ -80,13 +81,12 @@ namespace DRARITEC.Bears
             {
                 items = purchased.Except(_recentlyPlayedMinigames.Skip(_recentlyPlayedMinigames.Count - 1)).ToArray();
             }
-            var itemsTmp = MinigameItems.Count == 1 ? MinigameItems.ToArray() : items;
-            var probabilityList = itemsTmp;
+            var candidates = MinigameItems.Count == 1 ? MinigameItems.ToArray() : items;
 
             // Math.Max keeps the upper bound at least 1 for Random.Range. With two purchased items
             // both recent, only the most recent one is left out, so at least one purchased item
             // other than the last one must exist.
-            var item = probabilityList[Random.Range(0, Math.Max(1, probabilityList.Length))];
+            var item = candidates[Random.Range(0, Math.Max(1, candidates.Length))];
 
             return item.Name;
         }
@@ -121,15 +121,11 @@ namespace DRARITEC.Bears
 
             if (mgProgress != null)
             {
-                String mg;
-                foreach (string s in mgProgress)
+                foreach (string minigameName in mgProgress)
                 {
-                    // Copied into a local before the lambda so each query captures the current
-                    // string.
-                    mg = s;
                     // SingleOrDefault throws if two configured items share a name, so names must
                     // be unique.
-                    var item = MinigameItems.SingleOrDefault(m => m.Name == mg);
+                    var item = MinigameItems.SingleOrDefault(m => m.Name == minigameName);
                     if (item != null)
                     {
                         _recentlyPlayedMinigames.Enqueue(item);

@@ -34,7 +34,7 @@ namespace DRARITEC.Bears
             }
             var touch = InputController.Touches.ElementAt(Index);
             // Adds 10 on z so the screen point is converted at depth 10 in front of the camera.
-            Vector3 touchWorldPosition = _camera.ScreenToWorldPoint((Vector3)InputController.Touches.ElementAt(Index).Position + Vector3.forward * 10);
+            Vector3 touchWorldPosition = _camera.ScreenToWorldPoint((Vector3)touch.Position + Vector3.forward * 10);
 
             Vector3 delta = touchWorldPosition - transform.position;
 
@@ -109,13 +109,13 @@ namespace DRARITEC.Bears
             // elements.
             int count = (int)Mathf.Sqrt(ElementsAmount);
             int deep = _element.GetComponent<UISprite>().width / 2;
-            float param = Mathf.Sqrt(ElementsAmount);
+            float gridSide = Mathf.Sqrt(ElementsAmount);
 
             bool isFirst = true;
 
-            for (float x = - param / 2; x < param / 2; x++)
+            for (float x = - gridSide / 2; x < gridSide / 2; x++)
             {
-                for (float y = - param / 2; y < param / 2; y++)
+                for (float y = - gridSide / 2; y < gridSide / 2; y++)
                 {
                     // The first cell reuses the existing child, so the total equals the cell
                     // count.

@@ -36,19 +36,19 @@ namespace DRARITEC.Bears
             
             // Cancels any rotation inherited from the followed parent.
             transform.rotation = Quaternion.identity;
-            foreach (var x in th)
+            foreach (var tile in _tiles)
             {
                 // Keeps only each tile's x, zeroing any y/z drift.
-                x.transform.localPosition = x.transform.localPosition.x * Vector3.right;
+                tile.transform.localPosition = tile.transform.localPosition.x * Vector3.right;
             }
         }
         
         protected override void InstantiateTiles()
         {
             base.InstantiateTiles();
-            foreach (var x in th)
+            foreach (var tile in _tiles)
             {
-                x.transform.localRotation = Quaternion.Euler(Vector3.zero);
+                tile.transform.localRotation = Quaternion.identity;
             }
         }
         

@@ -13,7 +13,7 @@ namespace DRARITEC.Bears
 
         public virtual void Awake()
         {
-            var prefabGo = (GameObject)Instantiate(_prefab);
+            var prefabGo = Instantiate(_prefab);
             prefabGo.transform.SetParent(transform);
             prefabGo.transform.localPosition = Vector3.zero;
             prefabGo.transform.localScale = Vector3.one;

@@ -16,17 +16,17 @@ namespace DRARITEC.Bears
     {
         protected LevelLoader _levelLoader;
         public MiniGame _miniGame;
-        [UnityEngine.SerializeField]
+        [SerializeField]
         protected GameObject _congratulationsPrefab;
-        [UnityEngine.SerializeField]
+        [SerializeField]
         private GameObject _effect;
-        [UnityEngine.SerializeField]
+        [SerializeField]
         private float _effectDelay;
 
-        [UnityEngine.SerializeField]
+        [SerializeField]
         private float _showResultScreenDelay = 2;
 
-        [UnityEngine.SerializeField]
+        [SerializeField]
         private float _victorySoundDelay = 2;
 
         [Dependency]

@@ -14,7 +14,7 @@ namespace DRARITEC.Bears
     {
         public MiniGame _miniGame;
         [SerializeField]
-        private UnityEngine.Collider _collider;
+        private Collider _collider;
         [SerializeField]
         private string _meshName;
 
@@ -24,9 +24,9 @@ namespace DRARITEC.Bears
 
         private void Start()
         {
-            foreach (var endlessLandscape in EndlessLandscape.Instance.Heroes)
+            foreach (var hero in EndlessLandscape.Instance.Heroes)
             {
-                endlessLandscape.Touched += Moved;
+                hero.Touched += Moved;
             }
 
             _activator = transform.root.GetComponent<MinigamesActivator>();
@@ -65,8 +65,7 @@ namespace DRARITEC.Bears
                 _mesh = GameObject.Find(_meshName);
             }
 
-            bool isActivated = BearsConfig.IsActivedMiniGame(_miniGame);
-            Actived(isActivated);
+            Actived(BearsConfig.IsActivedMiniGame(_miniGame));
             enabled = false;
         }
 
@@ -86,9 +85,9 @@ namespace DRARITEC.Bears
 
         private void OnDestroy()
         {
-            foreach (var endlessLandscape in EndlessLandscape.Instance.Heroes)
+            foreach (var hero in EndlessLandscape.Instance.Heroes)
             {
-                endlessLandscape.Touched -= Moved;
+                hero.Touched -= Moved;
             }
             _activator.OnActiveted -= OnActiveted;
         }

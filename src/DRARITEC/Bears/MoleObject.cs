@@ -125,17 +125,17 @@ namespace DRARITEC.Bears
 
             // SingleOrDefault throws if more than one behaviour shares the same animation name.
             var behaviors = _animator.GetBehaviours<MechanimAnimationEvent>();
-            var exit = behaviors.SingleOrDefault(mae => mae.AnimationName == "miss");
-            if (exit != null)
+            var missEvent = behaviors.SingleOrDefault(mae => mae.AnimationName == "miss");
+            if (missEvent != null)
             {
-                exit.StateExit += OnMissed;
-                exit.StateEnter += OnMissing;
+                missEvent.StateExit += OnMissed;
+                missEvent.StateEnter += OnMissing;
             }
 
-            var enter = behaviors.SingleOrDefault(mae => mae.AnimationName == "idle");
-            if (enter != null)
+            var idleEvent = behaviors.SingleOrDefault(mae => mae.AnimationName == "idle");
+            if (idleEvent != null)
             {
-                enter.StateEnter += OnIdle;
+                idleEvent.StateEnter += OnIdle;
             }
         }
 

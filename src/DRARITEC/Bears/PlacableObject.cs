@@ -22,11 +22,8 @@ namespace DRARITEC.Bears
         [SerializeField]
         private GameObject _highlightEffect;
 
-        /// <summary>
-        /// The cast to Vector2 means the default offset has z = 0.
-        /// </summary>
         [SerializeField]
-        private Vector3 _offset = (Vector2) Vector2.zero;
+        private Vector3 _offset = Vector3.zero;
 
         public int Id;
 
@@ -126,11 +123,11 @@ namespace DRARITEC.Bears
                     _highlightEffect.gameObject.SetActive(true);
                 }
                 
-                var th = _highlightEffect.GetComponentInChildren<UITweener>();  
-                if (th != null)
+                var effectTweener = _highlightEffect.GetComponentInChildren<UITweener>();  
+                if (effectTweener != null)
                 {
-                    th.ResetToBeginning();
-                    th.PlayForward();
+                    effectTweener.ResetToBeginning();
+                    effectTweener.PlayForward();
                 }
             }
             foreach (var tweener in _tweeners)
@@ -179,8 +176,8 @@ namespace DRARITEC.Bears
             }
 
             //make sprites biigger.
-            var placeHolder = _correspondingPlaceHolders[0].GetComponent<UISprite>();
-            SetSpritesSize(placeHolder.height, placeHolder.width);
+            var placeHolderSprite = _correspondingPlaceHolders[0].GetComponent<UISprite>();
+            SetSpritesSize(placeHolderSprite.height, placeHolderSprite.width);
             // Only the colliders of matching placeholders stay enabled, so a drop can only
             // register on a correct target.
             foreach (var ph in _placeHolders)
@@ -302,7 +299,7 @@ namespace DRARITEC.Bears
             _targetPosition = InitialPosition;
             if (instantly)
             {
-                transform.localPosition = (Vector3)InitialPosition;
+                transform.localPosition = InitialPosition;
                 transform.localRotation = Quaternion.identity;
             }
             else

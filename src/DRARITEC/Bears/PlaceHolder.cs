@@ -74,11 +74,11 @@ namespace DRARITEC.Bears
                     _highlightEffect.gameObject.SetActive(true);
                 }
 
-                var th = _highlightEffect.GetComponentInChildren<UITweener>();
-                if (th != null)
+                var effectTweener = _highlightEffect.GetComponentInChildren<UITweener>();
+                if (effectTweener != null)
                 {
-                    th.ResetToBeginning();
-                    th.PlayForward();
+                    effectTweener.ResetToBeginning();
+                    effectTweener.PlayForward();
                 }
             }
             foreach (var tweener in _tweeners)

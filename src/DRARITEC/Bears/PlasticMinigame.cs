@@ -129,7 +129,7 @@ namespace DRARITEC.Bears
             _completeFormShadow.mainTexture = _textureShadows.Single(t => t.depth == _textureShadows.Length).mainTexture;
 
             // The sound is played once, whatever the number of slots.
-            SoundExtensions.Play(Sound.PlastDone);
+            Sound.PlastDone.Play();
             _detailSlots.ForEach(slot =>
             {
                 slot.gameObject.GetComponent<UISprite>().enabled = true;

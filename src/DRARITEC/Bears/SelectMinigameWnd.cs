@@ -66,7 +66,7 @@ namespace DRARITEC.Bears
             {
                 // Clones the template item, which may be inactive, so each clone is activated
                 // explicitly.
-                var newItem = (UIDragScrollView)Instantiate(_scrollViewItem);
+                var newItem = Instantiate(_scrollViewItem);
 
                 var stat = newItem.GetComponent<ButtonStatEvent>();
                 if (stat != null)
@@ -143,7 +143,7 @@ namespace DRARITEC.Bears
                 UiController.ShowPurchasePopup(s);
             }
 
-            SoundExtensions.Play(Sound.ShapTap);
+            Sound.ShapTap.Play();
 
             StartCoroutine(Clicked());
         }
@@ -199,7 +199,7 @@ namespace DRARITEC.Bears
             UiController.HideBackButton();
 
             _uiTweenSelectLevel.PlayReverse();
-            SoundExtensions.Play(Sound.PopupShow);
+            Sound.PopupShow.Play();
         }
 
         /// <summary>
@@ -214,7 +214,7 @@ namespace DRARITEC.Bears
             UiController.ShowBackButton();
 
             _uiTweenSelectLevel.PlayForward();
-            SoundExtensions.Play(Sound.PopupHide);
+            Sound.PopupHide.Play();
         }
 
         private void OnSelected()

@@ -18,30 +18,30 @@ namespace DRARITEC.Bears
         /// </summary>
         public void OnTriggerEnter2D(Collider2D other)
         {
-            var now = other.GetComponent<StuffElement>();
-            if (now == null)
+            var otherElement = other.GetComponent<StuffElement>();
+            if (otherElement == null)
             {
                 return;
             }
 
             // Prevents duplicates, so one exit removes the neighbour completely.
-            if (Vertexes.Contains(now) == false)
+            if (Vertexes.Contains(otherElement) == false)
             {
-                Vertexes.Add(now);
+                Vertexes.Add(otherElement);
             }
         }
 
         public void OnTriggerExit2D(Collider2D other)
         {
-            var now = other.GetComponent<StuffElement>();
-            if (now == null)
+            var otherElement = other.GetComponent<StuffElement>();
+            if (otherElement == null)
             {
                 return;
             }
 
-            if (Vertexes.Contains(now))
+            if (Vertexes.Contains(otherElement))
             {
-                Vertexes.Remove(now);
+                Vertexes.Remove(otherElement);
             }
         }
     }

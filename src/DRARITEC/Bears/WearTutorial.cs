@@ -65,7 +65,7 @@ namespace DRARITEC.Bears
             {
                 base.OnItemReturned(placableObject);
                 placableObject.ReturnToInitialParent();
-            };
+            }
             // Reached with null too, so cancelling still starts the real game.
             _instance._wear.SubscribeToPlacedEvents();
             IsCompleted = true;

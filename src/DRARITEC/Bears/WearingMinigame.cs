@@ -80,17 +80,17 @@ namespace DRARITEC.Bears
             // Only the first panel is linked here; the others are linked one at a time as the
             // previous panel hides.
             _panels[0].SubscribeToEvents();
-            _panels[0].Hided += WearingMinigameHided;
+            _panels[0].Hided += PanelHided;
         }
 
-        private void WearingMinigameHided(WearingObjectsPanel sender)
+        private void PanelHided(WearingObjectsPanel sender)
         {
             _currentPanelIndex++;
-            sender.Hided -= WearingMinigameHided;
+            sender.Hided -= PanelHided;
             if (_currentPanelIndex < _panels.Length)
             {
                 StartCoroutine(WaitAndShowPanel(_currentPanelIndex));
-                _panels[_currentPanelIndex].Hided += WearingMinigameHided;
+                _panels[_currentPanelIndex].Hided += PanelHided;
             }
         }
 
@@ -127,7 +127,7 @@ namespace DRARITEC.Bears
 
         private void Finished()
         {
-            SoundExtensions.Play(Sound.EndFasten);
+            Sound.EndFasten.Play();
             Done();
         }
     }
