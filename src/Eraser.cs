@@ -209,9 +209,7 @@ public class Eraser : MinigameBase
         // Index is column-major: a 3 × 3 grid with xCell 2 and yCell 1 gives 1 + 3·2 = 7.
         var index = yCell + RowsCount * xCell;
 
-        var erased = Grid[index];
-
-        if (erased)
+        if (Grid[index])
         {
             Grid[index] = false;
             // The remaining count is taken after this cell is cleared. With 9 cells and 0.8, the

@@ -9,8 +9,8 @@ namespace DRARITEC
         private const string GalleryFolder = "Gallery";
 
         /// <summary>
-        /// Saves the texture as a PNG into the device gallery, here a folder under
-        /// Application.persistentDataPath, named by the time of saving.
+        /// Saves the texture as a PNG into the Gallery folder under Application.persistentDataPath,
+        /// named by the time of saving.
         /// </summary>
         public static void SaveToGallery(Texture2D texture)
         {

@@ -134,8 +134,8 @@ namespace DRARITEC.Animation
                     if (touch.TouchFirstFrame
                         && !UiController.IsClickButton(touch.Position))
                     {
-                        var rayHit = Camera.main.ScreenPointToRay(touch.Position);
-                        var hits = Physics.RaycastAll(rayHit);
+                        var ray = Camera.main.ScreenPointToRay(touch.Position);
+                        var hits = Physics.RaycastAll(ray);
 
                         foreach (var hit in hits)
                         {

@@ -25,7 +25,7 @@ namespace DRARITEC.Animation
 		public int NTimeToFrame(float time)
 		{
 			// Truncates toward zero, so time 1.0 gives FrameCount, one past the last index.
-			return (int) ((FrameCount) * time);
+			return (int) (FrameCount * time);
 		}
 		
 		/// <summary>

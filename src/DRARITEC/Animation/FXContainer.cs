@@ -58,14 +58,13 @@ namespace DRARITEC.Animation
                 return;
             }
 
-                // The first mount point becomes the spawn parent, so an empty list cannot be
-                // played.
-                if (mountPoints.Count() == 0)
-                {
-                    Debug.LogError("Missing mount point on " + cEntry.EntryName);
-                    return;
-                }
-            
+            // The first mount point becomes the spawn parent, so an empty list cannot be
+            // played.
+            if (mountPoints.Count() == 0)
+            {
+                Debug.LogError("Missing mount point on " + cEntry.EntryName);
+                return;
+            }
 
             PlayingFX playingFx;
             // Starting an entry that is already playing restarts it and sends the old instance
@@ -84,9 +83,8 @@ namespace DRARITEC.Animation
             if (mountableFx != null)
             {
                 int idx = 0;
-                foreach (var mp in mountPoints)
+                foreach (var point in mountPoints)
                 {
-                    var point = mp;
                     // Null points are skipped without taking an index, so later points move down
                     // one slot.
                     if (point != null)

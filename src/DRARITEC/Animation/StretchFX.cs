@@ -133,8 +133,8 @@ namespace DRARITEC.Animation
 
 			// Solves |segment + t*stretchDir| = |vec| for t; a negative discriminant is clamped to
 			// zero so Sqrt never gets a negative.
-			var newStretchStart = segmentLen*segmentLen*(stretchDot * stretchDot - 1) + vecSqrMag;
-			var additionalStretch = _stretchDir * (Mathf.Sqrt(Mathf.Max(newStretchStart, 0)) - segmentLen * stretchDot);
+			var discriminant = segmentLen*segmentLen*(stretchDot * stretchDot - 1) + vecSqrMag;
+			var additionalStretch = _stretchDir * (Mathf.Sqrt(Mathf.Max(discriminant, 0)) - segmentLen * stretchDot);
 
 			var newSegment = segment + additionalStretch;
 

@@ -122,14 +122,12 @@ namespace DRARITEC.Market
 
             if (string.IsNullOrEmpty(metadataJson))
             {
-                bool successStatus = false;
-                onComplete(successStatus, null);
+                onComplete(false, null);
                 Debug.LogError("[Market] Manifest not found");
             }
             else
             {
-                bool successStatus = true;
-                onComplete(successStatus, metadataJson);
+                onComplete(true, metadataJson);
                 Debug.Log("[Market] Manifest downloaded: " + metadataJson);
             }
         }
@@ -206,10 +204,10 @@ namespace DRARITEC.Market
         {
             DeleteIfExist(resource);
             
-            string stagingAreaFilePath = getAbsolutePathToFile(resource);
-            string filePath = stagingAreaFilePath + _stagingAreaSuffix;
+            string filePath = getAbsolutePathToFile(resource);
+            string stagingAreaFilePath = filePath + _stagingAreaSuffix;
 
-            File.Move(filePath, stagingAreaFilePath);
+            File.Move(stagingAreaFilePath, filePath);
             Debug.Log("[Market] Resource " + resource + " replaced");
         }
 
@@ -314,9 +312,7 @@ namespace DRARITEC.Market
                 .ToArray();
 
             string[] newResources = actualResources.Keys.Except(oldResources.Keys).ToArray();
-            string[] resources = notActual.Union(newResources).ToArray();
-
-            return resources;
+            return notActual.Union(newResources).ToArray();
         }
 
         private void SaveNewManifest(string actualJsonManifest)

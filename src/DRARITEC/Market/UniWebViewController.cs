@@ -19,9 +19,9 @@ namespace DRARITEC.Market
 
         private void InitWebView()
         {
-            GameObject gameObject = GameObject.Find("WebView") ?? new GameObject("WebView");
+            GameObject webViewObject = GameObject.Find("WebView") ?? new GameObject("WebView");
 
-            _webView = gameObject.AddComponent<UniWebView>();
+            _webView = webViewObject.AddComponent<UniWebView>();
             _webView.insets = new UniWebViewEdgeInsets(0, 0, 0, 0);
             _webView.toolBarShow = false;
             _webView.SetShowSpinnerWhenLoading(true);

@@ -81,12 +81,11 @@ namespace DRARITEC.Crafties.ArtTools
 
 		private Vector2 GetCellOffset(int cellIndex)
 		{
-			// col here is the row on the sheet: index 5 on a width of 4 gives col 1, row 1, offset
-			// (0.25, 0.25).
-			int col = cellIndex / _gridWidth;
-			int row = cellIndex - col * _gridWidth;
+			// Index 5 on a width of 4 gives row 1, column 1, offset (0.25, 0.25).
+			int row = cellIndex / _gridWidth;
+			int column = cellIndex - row * _gridWidth;
 
-			return new Vector2(row * _cellSize.x, col * _cellSize.y);
+			return new Vector2(column * _cellSize.x, row * _cellSize.y);
 		}
 	}
 
@@ -122,14 +121,11 @@ namespace DRARITEC.Crafties.ArtTools
 				case AnimatedAttribute.RotateX:
 					// Euler angles come back in 0..360, so the cell index jumps when the rotation
 					// wraps.
-					var rot = _animatedNode.transform.localRotation;
-					return rot.eulerAngles.x;
+					return _animatedNode.transform.localRotation.eulerAngles.x;
 				case AnimatedAttribute.RotateY:
-					var rot1 = _animatedNode.transform.localRotation;
-					return rot1.eulerAngles.y;
+					return _animatedNode.transform.localRotation.eulerAngles.y;
 				case AnimatedAttribute.RotateZ:
-					var rot2 = _animatedNode.transform.localRotation;
-					return rot2.eulerAngles.z;
+					return _animatedNode.transform.localRotation.eulerAngles.z;
 				case AnimatedAttribute.ScaleX:
 					return _animatedNode.transform.localScale.x;
 				case AnimatedAttribute.ScaleY:
