@@ -109,14 +109,14 @@ public static partial class Scenes
         EngineHost.SetField(minigame, "_completeFormShadow", form);
 
         var slots = new PlaceHolder[2];
-        var details = Child(prefab, "PlaceHolders", shape.transform.localPosition);
+        var holders = Child(prefab, "PlaceHolders", shape.transform.localPosition);
         var box = Child(prefab, "PlacableObjects", new Vector3(0, -250, 0));
         var slide = box.AddComponent<TweenPosition>();
         slide.from = new Vector3(0, -500, 0);
         slide.to = box.transform.localPosition;
         for (int i = 0; i < slots.Length; i++)
         {
-            var slot = Child(details, "Slot" + i, new Vector3(100 * i - 50, 0, 0));
+            var slot = Child(holders, "Slot" + i, new Vector3(100 * i - 50, 0, 0));
             slot.AddComponent<UISprite>().enabled = false;
             slot.AddComponent<BoxCollider>();
             slots[i] = slot.AddComponent<PlaceHolder>();
